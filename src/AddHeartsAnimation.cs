@@ -1,0 +1,77 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class AddHeartsAnimation : MonoBehaviour
+{
+    public GameObject heartImagePrefab;
+    public Transform heartAnimContainer;
+    public Transform hearGroupImage;
+
+    private void PlayHeartsAnimation(int hearts, Vector3 from, int numAnimHearts)
+    {
+        var seq = DOTween.Sequence();
+
+        seq.AppendInterval(0.01f);
+
+        for (int i = 0; i < numAnimHearts; i++)
+        {
+            var heartAnimObj = Instantiate(heartImagePrefab);
+            heartAnimObj.transform.position = from;
+            heartAnimObj.transform.SetParent(heartAnimContainer);
+            heartAnimObj.SetActive(true);
+            heartAnimObj.transform.localScale = Vector3.one * 0.05f;
+
+            var pos = heartAnimObj.transform.position;
+            var x = pos.x;
+            var y = pos.y;
+            var z = pos.z;
+            var a = x;
+            var posX = a + Random.Range(-0.6f, 0.6f);
+            heartAnimObj.transform.position = new Vector3(posX, y, z);
+
+            var des = hearGroupImage.transform.position;
+
+            var points = GetMovePath.GetDiamondMovePath(heartAnimObj.transform.position, des).ToArray();
+
+            var coinSeq = DOTween.Sequence();
+            coinSeq.Append(heartAnimObj.transform.DOScale(Vector3.one, 0.3f));
+            coinSeq.Join(heartAnimObj.transform.DOPath(points, 0.8f));
+            coinSeq.OnComplete(() => { Destroy(heartAnimObj); });
+            if (i == 0)
+            {
+                seq.Join(coinSeq);
+            }
+            else
+            {
+                seq.Join(coinSeq.SetDelay(i * 0.05f));
+            }
+        }
+
+        seq.OnKill(() => { WalletManager.Instance.AddHearts(hearts); });
+
+        seq.SetUpdate(true);
+    }
+
+    public static void AddHearts(int hearts, Vector3 from, bool caclCoinNum = true)
+    {
+        var prefab = Resources.Load<AddHeartsAnimation>("Dialogs/AddHeartsAnimation");
+        var dialog = Instantiate(prefab);
+        dialog.GetComponent<Canvas>().worldCamera = Camera.main;
+        var numAnimCoins = caclCoinNum ? CalculateAnimHearts(hearts) : hearts;
+        dialog.PlayHeartsAnimation(hearts, from, numAnimCoins);
+    }
+
+    public static void AddHearts(int hearts, Vector3 from, int coinMultiplier)
+    {
+        var prefab = Resources.Load<AddHeartsAnimation>("Dialogs/AddHeartsAnimation");
+        var dialog = Instantiate(prefab);
+        dialog.GetComponent<Canvas>().worldCamera = Camera.main;
+        var numAnimCoins = CalculateAnimHearts(hearts) * coinMultiplier;
+        dialog.PlayHeartsAnimation(hearts, from, numAnimCoins);
+    }
+
+    private static int CalculateAnimHearts(int hearts)
+    {
+        return Mathf.Max(Mathf.Min(hearts / 50, 20), 3);
+    }
+}

@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class AnswerItem
+{
+	public int id;
+	public RectTransform rect;
+}
+
+public class AnswerBuild : MonoBehaviour, IPointerClickHandler
+{
+    public AnswerEditor correct;
+
+	Camera cameraMain;
+
+	RectTransform rect;
+	RectTransform container;
+	int permission;
+	int buildCout;
+
+	int answerId;
+	List<int> idleList;
+	[HideInInspector]
+	public List<AnswerItem> answers;
+	readonly int  maxBuildCount= 5;
+	bool isBuild = true;
+
+	void Start ()
+	{
+		cameraMain=Camera.main;
+		idleList = new List<int> ();
+		answers = new List<AnswerItem> ();
+		rect=GetComponent< RectTransform>();
+		container=transform.parent.GetComponent<RectTransform>();
+	
+		GameEvents.AnswerBuildEvent.AddListener (BuildItem);
+		GameEvents.AnswerRemoveEvent.AddListener (OnRemove);
+	}
+
+    void OnDestroy()
+    {  
+       GameEvents.AnswerBuildEvent.RemoveListener (BuildItem);
+		GameEvents.AnswerRemoveEvent.RemoveListener (OnRemove);	
+    }
+	
+	public void OnPointerClick(PointerEventData eventData)
+	{
+	 	if (permission == 0||!isBuild) 
+		{
+			return;
+		}
+		if(buildCout >= maxBuildCount)
+		{
+			UpperLimitDialog.ShowDialog();
+			return;
+		}
+		Vector2 localPoint;
+		if(RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, eventData.position, cameraMain, out localPoint))
+		{
+			GameEvents.AnswerBuildEvent.Invoke(localPoint);
+		}
+		InteractionController.Hide();
+	}
+
+	void BuildItem(Vector2 anchoredPosition)
+	{
+		var scene = Instantiate(correct, container);
+
+		int id = 0;
+
+		if (!GetAnswerId (out id))
+		{
+			id = ++answerId;
+		}
+		
+
+		scene.Init (id, container,
+		                           anchoredPosition
+		);
+		scene.SetImage (0f, Singleton<LoadAssetManager>.Instance.GetCorrectColor ());
+		answers.Add(new AnswerItem(){id= id, rect = scene.GetRectTransform()});
+		buildCout ++;
+        PlatformUtils.ReportEvent("online", "set_diff", "add");
+	}
+
+	public List<AnswerItem> getAnswers()
+	{
+		return answers;
+	}
+
+	public void SetPermission(int value)
+	{
+		permission = value;
+	}
+
+	void OnRemove(int id)
+	{
+		idleList.Add (id);
+
+		var scene = answers.Find (p => p.id == id);
+
+		Destroy (scene.rect.gameObject);
+
+		answers.Remove (scene);
+
+		buildCout--;
+
+        PlatformUtils.ReportEvent("online", "set_diff", "remove");
+	}
+
+	
+
+	bool GetAnswerId(out int v)
+	{
+		if (idleList.Count > 0)
+		{
+			v = idleList.Min ();
+			idleList.Remove (v);
+			return true;
+		}
+		v = 0;
+		return false;
+	}
+}

@@ -1,0 +1,40 @@
+/*
+ * Describes one clue parsed from JSON and loads a clue's sprite for the level being played.
+ */
+using SimpleJSON;
+using UnityEngine;
+
+public class ChristmasClue
+{
+    public int Id { get; set; }
+    public string Key { get; set; }
+    public string Text { get; set; }
+    public int Count { get; set; }
+    public string ResId { get; set; }
+    /// <summary>
+    /// 是否被找到
+    /// </summary>
+    public bool IsFound { get; set; }
+
+    public static ChristmasClue ParseClue(JSONNode node)
+    {
+        // Values convert implicitly from the SimpleJSON nodes; ResId and IsFound are not set here.
+        ChristmasClue clue = new ChristmasClue()
+        {
+            Id = node["id"],
+            Key = node["key"],
+            Text = node["text"],
+            Count = node["count"],
+        };
+        return clue;
+    }
+
+    public static Sprite GetClueSprite(int clueId)
+    {
+        // Uses CurrentLevel, which is the level's order inside the chapter and not its Id. For
+        // example, order 3 and clue 12 give level_003_clue_012.
+        string resId = string.Format("Christmas/Clues/level_{0:000}_clue_{1:000}", ChristmasLevelManager.Instance.CurrentLevel, clueId);
+        Sprite clue = Resources.Load<Sprite>(resId);
+        return clue;
+    }
+}

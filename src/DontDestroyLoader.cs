@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class DontDestroyLoader : MonoBehaviour
+{
+    static bool isLoaded = false;
+    public GameObject[] prefabs;
+
+    private void Awake()
+    {
+        if (isLoaded)
+        {
+            return;
+        }
+        else
+        {
+            isLoaded = true;
+        }
+
+        if (prefabs == null)
+        {
+            return;
+        }
+
+        foreach (var item in prefabs)
+        {
+            var obj = Instantiate(item);
+            DontDestroyOnLoad(obj);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelArea : MonoBehaviour
+{
+    public RectTransform[] choices;
+}

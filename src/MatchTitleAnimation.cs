@@ -1,0 +1,31 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MatchTitleAnimation : MonoBehaviour {
+   
+    public float tiemr = 0.4f; // 0.4s切
+    private int index;
+    private Text titleInfo;
+    private string title;
+    private string[] arr;
+    private string[] titleText;
+
+    private void Start() {
+        titleInfo = GetComponent<Text>();
+        title = titleInfo.text;
+        arr = new string[4] {".","..","...",string.Empty };
+        StartCoroutine("Timer");
+    }
+
+    IEnumerator Timer() {
+        while (true) {
+            yield return new WaitForSeconds(tiemr);
+            titleInfo.text = title + arr[(++index) % arr.Length];
+        }
+    }
+
+    private void OnDisable() {
+        StopCoroutine("Timer");
+    }
+}

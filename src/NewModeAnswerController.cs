@@ -1,0 +1,33 @@
+using UnityEngine;
+using DG.Tweening;
+using System.Linq;
+
+public class NewModeAnswerController : MonoBehaviour {
+    [SerializeField] public GameObject[] answers;
+
+    int startIndex = 0;
+	// Use this for initialization
+	void Start () {
+        if (answers == null || answers.Length == 0) return;
+        for (int i = 0; i < answers.Count(); i++) {
+            answers [i].SetActive (false);
+        }
+        startIndex = 0;
+        answers [startIndex].SetActive (true);
+    }
+	
+	public bool nextAnswer(){
+        if (answers == null || answers.Length==0 || answers.Length ==1) return false;
+        if (startIndex < answers.Length)
+        {
+            answers[startIndex].SetActive(false);
+        }
+        startIndex++;
+        if (startIndex >= answers.Length)
+        {
+            startIndex = 0;
+        }
+        answers[startIndex].SetActive(true);
+        return true;
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class NewModeGameArea : MonoBehaviour
+{
+	void Start ()
+	{
+		
+	}
+	
+	void Update ()
+	{
+		
+	}
+}

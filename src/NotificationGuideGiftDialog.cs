@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Reg;
+
+public class NotificationGuideGiftDialog : Dialog {
+	public void OnOKButtonClicked() {
+		PlatformUtils.RequestNotification();
+		Close();
+	}
+}

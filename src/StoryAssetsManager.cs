@@ -1,0 +1,120 @@
+using UnityEngine;
+using UnityEngine.Video;
+using LitJson;
+
+public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
+{
+    public Texture2D[] storyCovers;
+
+    public PictureArea GetPictureAreaPrefab(int levelId)
+    {
+        string path = string.Format("Levels/Level_{0:000}", levelId);
+        var levelPic = Resources.Load<PictureArea>(path);
+        return levelPic;
+    }
+
+    public LevelArea GetNewModePictureAreaPrefab(int levelId)
+    {
+        string path = string.Format("NewModeLevels/Level_{0:000}", levelId);
+        var levelPic = Resources.Load<LevelArea>(path);
+        return levelPic;
+    }
+
+    public Texture2D GetLevelPicture(int levelId)
+    {
+        string path = string.Format("Pictures/Pic_{0:000}", levelId);
+        var levelPic = LoadTexture2D(path, false);
+        return levelPic;
+    }
+
+    public Texture2D GetStoryCover(int storyId)
+    {
+        int index = storyId - 1;
+        if (index < storyCovers.Length && index >= 0)
+        {
+            return storyCovers[index];
+        }
+        return null;
+    }
+
+    public Texture2D GetHideChapterStory(int hideChapterId)
+    {
+        string path = string.Format("HideChapter/story_{0:000}", hideChapterId);
+        var levelPic = LoadTexture2D(path);
+        return levelPic;
+    }
+
+    public Texture2D GetHideChapterCover(int hideChapterId)
+    {
+        string path = string.Format("HideChapter/cover_{0:000}", hideChapterId);
+        var cover = LoadTexture2D(path);
+        return cover;
+    }
+
+    public Sprite GetHideChapterBg(int hideChapterId)
+    {
+        int id = hideChapterId;
+        if (id > 5)
+        {
+            id = hideChapterId % 5;
+        }
+        string path = string.Format("HideChapter/oblong_{0:000}", id);
+        var bg = Resources.Load<Sprite>(path);
+        return bg;
+    }
+
+    public Texture2D GetStoryClueCharacter(int storyId)
+    {
+        var path = string.Format("StoryUI/clue_{0:000}", storyId);
+        var image = LoadTexture2D(path);
+        return image;
+    }
+
+    public Texture2D GetStoryFailCharacter(int storyId)
+    {
+        var path = string.Format("StoryUI/fail_{0:000}", storyId);
+        var image = LoadTexture2D(path);
+        return image;
+    }
+
+    public Texture2D GetStoryWinCharacter(int storyId, bool isEndingLevel, bool isNewModeFinish = false)
+    {
+        string path = null;
+        if (isNewModeFinish && storyId == 20)
+        {
+            path = string.Format("Characters/Ending_{0:000}_hidden", storyId);
+        }
+        else if(isEndingLevel)
+        {
+            path = string.Format("Characters/Ending_{0:000}_w", storyId);
+        }
+        else
+        {
+            path = string.Format("Characters/Ending_{0:000}", storyId);
+        }
+        var image = LoadTexture2D(path);
+        return image;
+    }
+
+    Texture2D LoadTexture2D(string path, bool hasAlpha = true)
+    {
+        TextAsset bytes = Resources.Load<TextAsset>(path);
+        Texture2D image = new Texture2D(2, 2, hasAlpha ? TextureFormat.RGBA32 : TextureFormat.RGB24, false);
+        image.LoadImage(bytes.bytes);
+        return image;
+    }
+
+    public GameObject GetAnswerPrefab(int levelId)
+    {
+        string path = string.Format("NewModeAnswers/Answer_{0:000}", levelId);
+        var prefab = Resources.Load<GameObject>(path);
+        return prefab;
+    }
+
+    public Texture2D GetQuestionPicture(int levelId)
+    {
+        string path = string.Format("Pictures/{0:000}_question", levelId);
+        var texture = Resources.Load<Texture2D>(path);
+        return texture;
+    }
+}
