@@ -1,5 +1,5 @@
 using System;
-using Reg;
+using static Reg;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -449,7 +449,7 @@ public class BottomBar : MonoBehaviour
         CustomUtil.DoGroupFade(moreTime, 0, 0.2f);
         if (addMoreTime)
         {
-            AddTimeAnim.Show(canvas.transform, extraTime);   
+            AddTimeAnim.Show(canvas.transform, extraTime, null);   
             OnAddTime(extraTime);
         }
             

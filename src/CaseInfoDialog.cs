@@ -175,7 +175,7 @@ public class CaseInfoDialog : Dialog<CaseInfoDialogContext> {
                 FirebaseAnalyticsUtil.recordUserBehavior("Chapter_finish");
             } else {
                 // resume
-                GameEvents.GameResumeEvent();
+                GameEvents.GameResumeEvent.Invoke();
                 FirebaseAnalyticsUtil.recordUserBehavior("Chapter_contine");
             }
         });

@@ -83,7 +83,7 @@ public class ChallengeTimeOutDialog : Dialog<ChallengeTimeOutDialogContext>
 
             Close(() =>
             {
-                GameEvents.GameAddTimeEvent(60);
+                GameEvents.GameAddTimeEvent.Invoke(60);
             });
         }
         else
@@ -133,7 +133,7 @@ public class ChallengeTimeOutDialog : Dialog<ChallengeTimeOutDialogContext>
         isClickVideoBtn = false;
         if (isRewarded) {
             Close(()=> {
-                GameEvents.GameAddTimeEvent(60);
+                GameEvents.GameAddTimeEvent.Invoke(60);
             });
         }
         isRewarded = false;
@@ -157,7 +157,7 @@ public class ChallengeTimeOutDialog : Dialog<ChallengeTimeOutDialogContext>
         Timer.Schedule(1f, () =>
         {
             Close(()=> {
-                GameEvents.ChallengeReviveEvent();
+                GameEvents.ChallengeReviveEvent.Invoke();
             });
         }, this);
     }

@@ -67,13 +67,13 @@ public class ChapterClearDialog : Dialog<ChapterClearDialogContent>
     {
         if (!Singleton<HideChapterManager>.Instance.GotoHideLevel())
         {
-            SceneNavigator.GotoChapterList(backToBattleMain:false);
+            SceneNavigator.GotoChapterList();
         }
     }
 
     private void OnBack()
     {
-        SceneNavigator.GotoChapterList(backToBattleMain: false);
+        SceneNavigator.GotoChapterList();
         Singleton<HideChapterManager>.Instance.TrySetChapterOrder();
     }
 

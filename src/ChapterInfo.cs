@@ -7,7 +7,6 @@
  * before they run.
  */
 using System.Collections.Generic;
-using com.talnotia.gf.n4.puzzle.model;
 using SimpleJSON;
 
 

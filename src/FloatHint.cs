@@ -6,7 +6,6 @@
  */
 using System;
 using DG.Tweening;
-using LevelItem;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -25,7 +25,7 @@ public class GameController : BaseController
     private static HashSet<int> synopsisPlayedChapter;
 
     protected GameSession gameSession;
-    private GameplayMode gameplayMode;
+    private GamePlayMode gameplayMode;
     private GameState gameState;
     private int wrongCount;
     private bool isRewarded;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CustomUtil.DOTween;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -239,7 +238,7 @@ public class HideChaptersController : MonoBehaviour, IDragHandler, IBeginDragHan
             content.DOAnchorPosX(targetX, 0.3f);        
         }
 
-        if (CustomUtil.CustomUtil.InBetween(chapterIndex - v, 0, dots.Count))
+        if (CustomUtil.InBetween(chapterIndex - v, 0, dots.Count))
         {
             dots[chapterIndex].sprite = unSelectDot;
             chapterIndex = chapterIndex - v;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityUtility;
 using DG.Tweening;
 
 public class NewModeReminderDialogContext : DialogContext {

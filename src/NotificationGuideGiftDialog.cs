@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Reg;
 
 public class NotificationGuideGiftDialog : Dialog {
 	public void OnOKButtonClicked() {

@@ -41,7 +41,7 @@ public class PauseDialog : Dialog<PauseDialogContext>
 
         SetSoundAndMusicFirstTime();
 		
-		GameEvents.GamePauseEvent();
+		GameEvents.GamePauseEvent.Invoke();
 	}
 
 	/** 第一次进入该页面设置音乐音效，缺省状态是播放声音音乐 */
@@ -156,7 +156,7 @@ public class PauseDialog : Dialog<PauseDialogContext>
 		{
 			if (resumeTimer)
 			{
-				GameEvents.GameResumeEvent();
+				GameEvents.GameResumeEvent.Invoke();
 			}
 		});
 		if (!isQuietBGM)

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
-using puzzle;
 
 public class PauseDialogContext : DialogContext {
     public string LevelId { get; set; }

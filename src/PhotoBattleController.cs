@@ -183,7 +183,7 @@ public class PhotoBattleController : BaseGameController
 		{
 			return;
 		}
-		var targetItem = bottomBar.Bingo();
+		var targetItem = bottomBar.Bingo(null);
 		ClueFireworksAnim.Show(answerPosition.Position, targetItem.transform.position, bottomBar.CollectFinishAnimation, 1.0f);
 	}
 

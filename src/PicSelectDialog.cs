@@ -109,7 +109,7 @@ public class PicSelectDialog : Dialog<PicSelectDialogContext>
 	private void OnPicSelected(string path)
 	{
 		Debug.Log("SelectPic>>>>>>>>>>>>: OnPicSelected");
-		GameEvents.PicSelectionEvent(path);
+		GameEvents.PicSelectionEvent.Invoke(path);
 		//关闭选择界面
 		Close();
 	}

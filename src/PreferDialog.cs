@@ -44,7 +44,7 @@ public class PreferDialog : Dialog<PreferDialogContext>
 	{
 		base.Close(() =>
         {
-            GameEvents.GameResumeEvent();
+            GameEvents.GameResumeEvent.Invoke();
         }, true);
 	}
 }

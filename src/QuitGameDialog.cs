@@ -42,7 +42,7 @@ public class QuitGameDialog : Dialog<QuitGameDialogContext>
     {
         base.Close(() =>
         {
-            GameEvents.GameResumeEvent();
+            GameEvents.GameResumeEvent.Invoke();
         }, true);
     }
 }

@@ -1,4 +1,4 @@
-using Reg;
+using static Reg;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -168,6 +168,6 @@ public class ReliveTimerDialog : Dialog<ReliveTimerDialogContext>
 
     protected void OnClose()
     {
-        GameEvents.ReliveTimerDialogResume(!isConsume && !isRewarded);
+        GameEvents.ReliveTimerDialogResume.Invoke(!isConsume && !isRewarded);
     }
 }

@@ -2,7 +2,6 @@ using System;
 using Utils;
 using SimpleJSON;
 using System.Collections.Generic;
-using Reg;
 
 public class UserStrategy
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Reg;
+using static Reg;
 
 public class VideoController
 {

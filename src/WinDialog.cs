@@ -2,9 +2,8 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Reg;
+using static Reg;
 using System.Linq;
-using UnityUtility;
 
 public class WinDialog : Dialog<WinDialogContext> {
 	public CanvasGroup rewardGroup;

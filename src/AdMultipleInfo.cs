@@ -1,0 +1,5 @@
+public class AdMultipleInfo
+{
+    public int level;
+    public int times;
+}

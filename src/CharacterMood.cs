@@ -1,0 +1,5 @@
+public enum CharacterMood
+{
+    Normal,
+    Depression
+}

@@ -1,0 +1,5 @@
+public enum CharacterMoveDirection
+{
+    LeftToRight,
+    RightToLeft
+}

@@ -1,0 +1,7 @@
+public enum GameState
+{
+    None,
+    Ready,
+    Pause,
+    GameOver
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class HandGuide : MonoBehaviour
+{
+    public GameObject hand;
+
+    public void SetHandActive(bool active)
+    {
+        hand.SetActive(active);
+    }
+}

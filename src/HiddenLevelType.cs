@@ -1,0 +1,4 @@
+public enum HiddenLevelType
+{
+    Poster = 2
+}

@@ -1,0 +1,7 @@
+/*
+ * The request methods HttpClientBuilder can send.
+ */
+public enum HttpMethod {
+	Get,
+	Post
+}

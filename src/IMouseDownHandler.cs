@@ -1,0 +1,4 @@
+public interface IMouseDownHandler
+{
+    void OnMouseDownHandler();
+}

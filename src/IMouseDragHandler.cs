@@ -1,0 +1,4 @@
+public interface IMouseDragHandler
+{
+    void OnMouseDragHandler();
+}

@@ -1,0 +1,4 @@
+public interface IMouseUpHandler
+{
+    void OnMouseUpHandler();
+}

@@ -1,0 +1,6 @@
+public enum LevelGameType
+{
+    Memory = 0,
+    Find = 1,
+    Selection = 2
+}

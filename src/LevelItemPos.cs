@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelItemPos
+{
+    public Vector2[] Pos { get; set; }
+}

@@ -1,0 +1,7 @@
+public enum ListType
+{
+    Feed,
+    Photo,
+    Post,
+    PlayedHistory
+}

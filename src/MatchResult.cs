@@ -1,0 +1,6 @@
+public enum MatchResult
+{
+    Correct,
+    Wrong,
+    AlreadyMatched
+}

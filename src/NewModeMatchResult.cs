@@ -1,0 +1,6 @@
+public enum NewModeMatchResult
+{
+    Correct,
+    Wrong,
+    OutOfBounds
+}

@@ -1,0 +1,5 @@
+public enum OnlineType
+{
+    CommonLevle,
+    ChallengeLevel
+}

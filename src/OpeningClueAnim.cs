@@ -1,0 +1,7 @@
+public enum OpeningClueAnim
+{
+    Scale,
+    Shake,
+    Scale_Shake,
+    Rotate
+}

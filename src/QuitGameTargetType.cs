@@ -1,0 +1,5 @@
+public enum QuitGameTargetType
+{
+    GoHome,
+    GoToList
+}

@@ -1,0 +1,6 @@
+using System;
+
+public class UnlockHintDialogContext : DialogContext
+{
+    public Action OnHintUnlocked { get; set; }
+}

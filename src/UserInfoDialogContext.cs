@@ -1,0 +1,6 @@
+using System;
+
+public class UserInfoDialogContext : DialogContext
+{
+    public Action JumpCallBack { get; set; }
+}

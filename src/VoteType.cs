@@ -1,0 +1,5 @@
+public enum VoteType
+{
+    PlayCount = 1,
+    Like = 2
+}
