@@ -12,7 +12,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
-        private static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>();
+        private static readonly Dictionary<string, (Type[] components, Action<GameObject> configure)> prefabs = new Dictionary<string, (Type[], Action<GameObject>)>();
         private static readonly string[] textExtensions = { ".json", ".txt", ".bytes" };
         private static readonly string[] imageExtensions = { ".png", ".jpg", ".jpeg" };
 
@@ -27,7 +27,14 @@ namespace UnityEngine
         /// </summary>
         public static void RegisterPrefab(string path, params Type[] components)
         {
-            prefabs[path] = components;
+            RegisterPrefab(path, components, null);
+        }
+
+        /// <summary>As above; configure then sets what the prefab file would hold.</summary>
+        public static void RegisterPrefab(string path, Type[] components, Action<GameObject> configure)
+        {
+            prefabs[path] = (components, configure);
+            loaded.Remove(path);
         }
 
         public static T Load<T>(string path) where T : Object
@@ -140,15 +147,25 @@ namespace UnityEngine
                     Lifecycle.AddComponent(go, t, true);
                 }
             }
+            string key = PrefabKey(path);
+            if (key != null)
+            {
+                prefabs[key].configure?.Invoke(go);
+            }
             return go;
+        }
+
+        private static string PrefabKey(string path)
+        {
+            return prefabs.Keys.Where(k => k == path || k.EndsWith("/") && path.StartsWith(k)).OrderByDescending(k => k.Length).FirstOrDefault();
         }
 
         private static IEnumerable<Type> PrefabComponents(string path, Type requested)
         {
-            string key = prefabs.Keys.Where(k => k == path || k.EndsWith("/") && path.StartsWith(k)).OrderByDescending(k => k.Length).FirstOrDefault();
+            string key = PrefabKey(path);
             if (key != null)
             {
-                foreach (Type t in prefabs[key])
+                foreach (Type t in prefabs[key].components)
                 {
                     yield return t;
                 }

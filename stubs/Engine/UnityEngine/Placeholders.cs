@@ -184,6 +184,34 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// For the host's scene table: blank content of the kind a scene or prefab file holds, under a
+    /// parent, carrying a component whose serialized fields are filled with blank objects.
+    /// </summary>
+    public static class SceneContent
+    {
+        public static T Blank<T>(Transform parent, string name) where T : Component
+        {
+            return (T)Blank(parent, name, typeof(T));
+        }
+
+        public static Component Blank(Transform parent, string name, Type type)
+        {
+            GameObject go = Placeholders.NewChild(parent.gameObject, name);
+            return typeof(Transform).IsAssignableFrom(type) ? go.transform : Lifecycle.AddComponent(go, type, true);
+        }
+
+        public static T[] Blanks<T>(Transform parent, string name, int count) where T : Component
+        {
+            var items = new T[count];
+            for (int i = 0; i < count; i++)
+            {
+                items[i] = Blank<T>(parent, name + i);
+            }
+            return items;
+        }
+    }
+
     internal static class Cloner
     {
         public static Transform TransformOf(Object o)
