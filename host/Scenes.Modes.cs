@@ -1,4 +1,4 @@
-// The scene table's part for hidden chapters, new-mode levels, the Christmas event and the challenge.
+// The scene table's part for hidden chapters and new-mode levels.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

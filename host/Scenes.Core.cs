@@ -1,0 +1,10 @@
+// The scene table's part for the wallet, lives and coins counters, navigation and dialogs.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static partial class Scenes
+{
+    private static void RegisterCore()
+    {
+    }
+}
