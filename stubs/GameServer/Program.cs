@@ -1,4 +1,5 @@
-// The stand-in for the game's server: starts it on a port and data folder from the command line.
+// The stand-in for the game's server: starts it on a port and data folder from the command line
+// and runs until it is stopped (Ctrl+C or SIGTERM).
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -13,37 +14,12 @@ internal static class Program
         var server = new GameServer(port, dataDir);
         server.Start();
         Console.WriteLine("GameServer listening on " + server.BaseUrl);
-        Console.Out.Flush();
 
         var stop = new ManualResetEventSlim();
         using var sigint = PosixSignalRegistration.Create(PosixSignal.SIGINT, c => { c.Cancel = true; stop.Set(); });
         using var sigterm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; stop.Set(); });
-        if (!StdinIsDevNull())
-        {
-            var reader = new Thread(() =>
-            {
-                while (Console.In.ReadLine() != null)
-                {
-                }
-                stop.Set();
-            });
-            reader.IsBackground = true;
-            reader.Start();
-        }
         stop.Wait();
         server.Stop();
         return 0;
-    }
-
-    private static bool StdinIsDevNull()
-    {
-        try
-        {
-            return new FileInfo("/proc/self/fd/0").LinkTarget == "/dev/null";
-        }
-        catch (Exception)
-        {
-            return false;
-        }
     }
 }
