@@ -1,9 +1,10 @@
 // The start: does Unity's part for the game's scripts and nothing more. It registers the scene
-// table, loads the first scene and runs the frame loop in real time, printing the log and each
-// scene change. Typed commands on standard input stand for a player's touches and for what the
-// Android side would send.
+// table, loads the first scene and runs the frame loop in real time, printing the log, each scene
+// change and each dialog that opens or closes. Typed commands on standard input stand for a
+// player's touches and for what the Android side would send.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -15,11 +16,12 @@ using UnityEngine.SceneManagement;
 public static class Program
 {
     private const string Help =
-        "commands: load <Scene> | call <Component> <Method> [args...] | tap <Component> [x y] | " +
+        "commands: load <Scene> | call <Component>[#N] <Method> [args...] | tap <Component>[#N] [x y] | " +
         "click <x> <y> | back | wait <seconds> | quit";
 
     private static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
     private static volatile bool quit;
+    private static Dialog[] dialogs = new Dialog[0];
 
     public static int Main(string[] args)
     {
@@ -46,6 +48,7 @@ public static class Program
         while (!quit)
         {
             FrameLoop.Tick(FrameLoop.DefaultFrameTime);
+            ReportDialogs();
             Thread.Sleep((int)(FrameLoop.DefaultFrameTime * 1000));
             if (Time.realtimeSinceStartup < waitUntil)
             {
@@ -66,7 +69,7 @@ public static class Program
     private static float Run(string line)
     {
         string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        if (words.Length == 0)
+        if (words.Length == 0 || words[0].StartsWith("#"))
         {
             return 0f;
         }
@@ -107,17 +110,35 @@ public static class Program
         return 0f;
     }
 
+    /// <summary>Prints each dialog that opens or closes, as the player would see it.</summary>
+    private static void ReportDialogs()
+    {
+        Dialog[] live = UnityEngine.Object.FindObjectsOfType<Dialog>();
+        foreach (Dialog d in live.Except(dialogs, ReferenceEqualityComparer.Instance))
+        {
+            Console.WriteLine("== dialog " + d.GetType().Name);
+        }
+        foreach (Dialog d in dialogs.Except(live, ReferenceEqualityComparer.Instance))
+        {
+            Console.WriteLine("== dialog " + d.GetType().Name + " closed");
+        }
+        dialogs = live;
+    }
+
     private static float Float(string s)
     {
         return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
-    private static Component Find(string typeName)
+    /// <summary>The live component of that type; "Type#N" picks the N-th of several (from 1).</summary>
+    private static Component Find(string name)
     {
-        Component found = UnityEngine.Object.FindObjectsOfType<Component>().FirstOrDefault(c => c.GetType().Name == typeName);
+        string[] parts = name.Split('#');
+        int index = parts.Length > 1 ? int.Parse(parts[1], CultureInfo.InvariantCulture) - 1 : 0;
+        Component found = UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c.GetType().Name == parts[0]).ElementAtOrDefault(index);
         if (found == null)
         {
-            throw new ArgumentException("no live " + typeName);
+            throw new ArgumentException("no live " + name);
         }
         return found;
     }
