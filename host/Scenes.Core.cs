@@ -6,5 +6,10 @@ public static partial class Scenes
 {
     private static void RegisterCore()
     {
+        // the lives dialog shows when the next heart comes back
+        Resources.RegisterPrefab("Dialogs/EnergyDialog", new[] { typeof(EnergyDialog) }, prefab =>
+        {
+            SceneContent.Blank<EnergyCountDown>(prefab.transform, "nextHeart");
+        });
     }
 }

@@ -10,7 +10,6 @@ public class WalletManager : MonoSingleton<WalletManager>
     private const string PREF_KEY_COINS = "wallet_coins";
     private const string PREF_KEY_HEARTS = "wallet_hearts";
     private const string PREF_KEY_HEART_COUNTING_START = "wallet_heart_counting_start";
-    private const string PREF_KEY_HEARTS_INFINITE = "wallet_hearts_infinite";
 
     private int lastCountDown = -1;
 
@@ -24,10 +23,10 @@ public class WalletManager : MonoSingleton<WalletManager>
         get { return CPlayerPrefs.GetInt(PREF_KEY_HEARTS, MaxHearts); }
     }
 
-    // unlimited lives for good, as opposed to the timed window of UserStrategy
+    // unlimited lives for good, as opposed to the timed window of UserStrategy; nothing in the game grants them
     public bool HeartsInfinite
     {
-        get { return CPlayerPrefs.GetBool(PREF_KEY_HEARTS_INFINITE, false); }
+        get { return false; }
     }
 
     private void Awake()
