@@ -1,4 +1,5 @@
 // The scene table's part for the find-the-odd-item challenge and the Christmas event.
+using BitBenderGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -6,5 +7,22 @@ public static partial class Scenes
 {
     private static void RegisterChallenge()
     {
+        // The challenge grid: its content area fills the screen's width below the top bar.
+        Resources.RegisterPrefab("Challenge/Challenge", new[] { typeof(ChallengeInitItems) }, go =>
+        {
+            var content = SceneContent.Blank<RectTransform>(go.transform, "content");
+            content.sizeDelta = new Vector2(1080, 1500);
+            Set(go.GetComponent<ChallengeInitItems>(), "content", content);
+        });
+
+        // The Christmas scene: its camera is the main camera and keeps to the level's bounds; the
+        // bottom bar copies a hidden clue slot for each clue.
+        SceneManager.RegisterScene("ChristmasGame", new[] { typeof(ChristmasController), typeof(MouseDispatcher) }, roots =>
+        {
+            var controller = (ChristmasController)roots[0];
+            controller.camera.gameObject.tag = "MainCamera";
+            controller.camera.gameObject.AddComponent<SetBoundaryFromCollider>();
+            controller.bottomBar.transform.Find("clueItemPrefab").gameObject.SetActive(false);
+        });
     }
 }
