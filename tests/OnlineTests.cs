@@ -124,6 +124,8 @@ public class OnlineTests : OnlineTest
 
         Assert.Equal(ids[11], feed.feedModels[0].LevelID);
         Assert.True(Cell(ids[11]).hotTag.activeSelf);
+        RawImage preview = Cell(ids[11]).previewImage.GetComponent<RawImage>();
+        WaitFor(() => preview.texture != null && preview.texture.width == 4);
         Assert.Equal(2, feed.totalPages);
 
         feed.scrollRect.content.anchoredPosition = new Vector2(0, 2000);
