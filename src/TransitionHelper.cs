@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
+// once a page is in, the game on it starts (GameStartEvent)
 public class TransitionHelper : MonoSingleton<TransitionHelper>
 {
     public static float PageTransitionDuration = 0.5f;
@@ -8,6 +9,10 @@ public class TransitionHelper : MonoSingleton<TransitionHelper>
     public void DoTransition(string sceneName, bool isFade)
     {
         SceneManager.LoadScene(sceneName);
+        Timer.Schedule(PageTransitionDuration, () =>
+        {
+            GameEvents.GameStartEvent.Invoke();
+        }, this);
     }
 
     // covers the scene change with the level title (LevelTransition), which fades out once the page is in
@@ -19,7 +24,11 @@ public class TransitionHelper : MonoSingleton<TransitionHelper>
         SceneManager.LoadScene(sceneName);
         Timer.Schedule(PageTransitionDuration, () =>
         {
-            transition.PlayGoneAnim(() => Destroy(transition.gameObject));
+            transition.PlayGoneAnim(() =>
+            {
+                Destroy(transition.gameObject);
+                GameEvents.GameStartEvent.Invoke();
+            });
         }, this);
     }
 }
