@@ -77,6 +77,7 @@ public class HomeTests : GameTest
         Assert.NotNull(Live<GameController>());
         Assert.Equal(2, LevelManager.Instance.CurrentChapter);
         Assert.Equal(2, LevelManager.Instance.CurrentLevel);
+        AssertNoErrors();
     }
 
     [Fact]
