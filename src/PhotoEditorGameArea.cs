@@ -150,6 +150,9 @@ public class PhotoEditorGameArea : MonoBehaviour
 
     void CropImages()
     {
+        compressedCount = 0;
+        levelGen = new LevelGen();
+        levelGen.SetPictures(paths[0], paths[1]);
         UploadingDialog.StartLoading();
         CropImage((path) =>
         {
@@ -178,7 +181,7 @@ public class PhotoEditorGameArea : MonoBehaviour
     void OnUploadFail(string error)
     {
         Debug.Log("Upload error:" + error);
-        LevelTransitionDialog.EndLoading(true);
+        UploadingDialog.EndLoading(true);
         UploadResultDialog.ShowResult(null, error, () => { Save(); });
         PlatformUtils.ReportEvent("online", "save", "fail_"+ error);
     }

@@ -681,7 +681,7 @@ public class PlatformUtils {
             return androidUtility.CallStatic<string>("getPhotoSavePath");
         }
 
-        return null;
+        return Application.persistentDataPath;
     }
 
 }
