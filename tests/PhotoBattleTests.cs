@@ -51,13 +51,15 @@ public abstract class OnlineLevelTest : GameTest
         }
     }
 
-    /// <summary>Opens the feed's first level, as a tap on its cell does, and waits out the countdown.</summary>
-    protected void PlayFromFeed()
+    /// <summary>Opens the online feed from Home, taps the level's cell and waits out the countdown.</summary>
+    protected void PlayFromFeed(string levelId)
     {
         Load("Home");
-        var models = ApiLevelFeed.ParseResponse(ServerGet("level/lists?userId=0&type=1&page=1").ToString()).PhotoFeedModels;
-        Singleton<OnlineGameManager>.Instance.SetOnlineType(OnlineType.CommonLevle);
-        SceneNavigator.GotoPhotoBattle(models, models[0], Live<HomeController>());
+        Live<HomeController>().OnPhotoBattleClick();
+        PhotoFeedCell cell = null;
+        WaitFor(() => (cell = UnityEngine.Object.FindObjectsOfType<PhotoFeedCell>()
+            .FirstOrDefault(c => Field<PhotoFeedModel>(c, "feedModel").LevelID == levelId)) != null);
+        cell.OnClick();
         WaitForLevel(null);
     }
 
@@ -125,7 +127,7 @@ public class PhotoBattleTests : OnlineLevelTest
     {
         StartServer();
         string id = UploadLevel();
-        PlayFromFeed();
+        PlayFromFeed(id);
 
         Assert.Equal("YOU ARE PLAYING User 100'S LEVEL", Field<Text>(Live<PhotoBattleController>(), "avatarInfo").text);
         FindAll();
@@ -141,8 +143,7 @@ public class PhotoBattleTests : OnlineLevelTest
     {
         StartServer();
         string second = UploadLevel();
-        UploadLevel();
-        PlayFromFeed();
+        PlayFromFeed(UploadLevel());
         FindAll();
 
         PhotoBattleController first = Live<PhotoBattleController>();
@@ -151,7 +152,10 @@ public class PhotoBattleTests : OnlineLevelTest
 
         Assert.Equal(second, SceneNavigator.feedModel.LevelID);
         FindAll();
-        Assert.NotNull(Live<PhotoBattleWinDialog>());
+        // The feed's last level leads back to the feed.
+        Live<PhotoBattleWinDialog>().OnNextClick();
+        FrameLoop.Run(1f);
+        Assert.NotNull(Live<BattleMainController>());
         AssertNoErrors();
     }
 
@@ -159,8 +163,7 @@ public class PhotoBattleTests : OnlineLevelTest
     public void J48_AFailOffersARetryOfTheSameLevel()
     {
         StartServer();
-        UploadLevel();
-        PlayFromFeed();
+        PlayFromFeed(UploadLevel());
         PhotoBattleController first = Live<PhotoBattleController>();
         // Each wrong tap takes 15 of the level's 60 seconds.
         for (int i = 0; i < 4; i++)
@@ -184,8 +187,7 @@ public class PhotoBattleTests : OnlineLevelTest
     public void BackFromAnEndedLevelGoesToItsList(bool review, string list)
     {
         StartServer();
-        UploadLevel();
-        PlayFromFeed();
+        PlayFromFeed(UploadLevel());
         FindAll();
         OnlineGameManager.isReview = review;
         try
@@ -206,7 +208,7 @@ public class PhotoBattleTests : OnlineLevelTest
     {
         StartServer();
         string id = UploadLevel();
-        PlayFromFeed();
+        PlayFromFeed(id);
         var controller = Live<PhotoBattleController>();
 
         Call(controller, "OnPauseClick");
@@ -231,7 +233,7 @@ public class PhotoBattleTests : OnlineLevelTest
     {
         StartServer();
         string id = UploadLevel();
-        PlayFromFeed();
+        PlayFromFeed(id);
         FindAll();
 
         Live<PhotoBattleWinDialog>().OnShareClick();
