@@ -64,9 +64,14 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        // complete: jump to the end first, firing OnComplete (not for infinite loops).
+        // complete: jump to the end first, firing OnComplete (not for infinite loops). A null
+        // tween is ignored, as DOTween does.
         public static void Kill(this Tween t, bool complete = false)
         {
+            if (t == null)
+            {
+                return;
+            }
             t.DoKill(complete);
         }
 
