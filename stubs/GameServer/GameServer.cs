@@ -10,6 +10,7 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Threading.Tasks;
 
 public class GameServer
@@ -20,6 +21,7 @@ public class GameServer
     private readonly ServerStore store;
     private readonly object gate = new object();
     private HttpListener listener;
+    private int active;
 
     public string BaseUrl { get; }
 
@@ -38,10 +40,13 @@ public class GameServer
         Task.Run(Loop);
     }
 
+    /// <summary>Finishes the requests under way, then closes; a request that comes meanwhile is cut off.</summary>
     public void Stop()
     {
-        listener?.Close();
+        HttpListener l = listener;
         listener = null;
+        SpinWait.SpinUntil(() => Volatile.Read(ref active) == 0, 5000);
+        l?.Close();
     }
 
     private async Task Loop()
@@ -63,8 +68,14 @@ public class GameServer
     private void Handle(HttpListenerContext context)
     {
         HttpListenerResponse response = context.Response;
+        Interlocked.Increment(ref active);
         try
         {
+            if (listener == null)
+            {
+                response.Abort();
+                return;
+            }
             HttpListenerRequest request = context.Request;
             string path = Uri.UnescapeDataString(request.Url.AbsolutePath).Trim('/');
             var body = new MemoryStream();
@@ -88,6 +99,10 @@ public class GameServer
         catch (Exception e)
         {
             Send(response, 200, Envelope(1, e.Message, null));
+        }
+        finally
+        {
+            Interlocked.Decrement(ref active);
         }
     }
 
