@@ -92,7 +92,7 @@ public class HiddenChapterTests : GameTest
         Manager.Win();
         Manager.TrySetChapterOrder();
         Assert.Equal(2, PlayerPrefs.GetInt("hide_chapter_1"));
-        Assert.Equal(2, PlayerPrefs.GetInt("hide_chapter_current_order"));
+        Assert.Equal(1, PlayerPrefs.GetInt("hide_chapter_current_order"));
     }
 
     [Fact]
@@ -169,7 +169,7 @@ public class HiddenChapterTests : GameTest
         FrameLoop.Run(2f);
         Assert.Equal("Chapters", Scene);
         Assert.Equal(3, PlayerPrefs.GetInt("hide_chapter_1"));
-        Assert.Equal(2, PlayerPrefs.GetInt("hide_chapter_current_order"));
+        Assert.Equal(1, PlayerPrefs.GetInt("hide_chapter_current_order"));
     }
 
     /// <summary>Wins a level of story chapter 2 (linked to hidden chapter 1) and returns its win page.</summary>
@@ -192,11 +192,11 @@ public class HiddenChapterTests : GameTest
     [Fact]
     public void WinPageTeaserAtTheChapterEndLeadsIntoTheHiddenChapter()
     {
-        NewModeGuide guide = WinChapterTwoLevel(3, 1).newModeGuide;
+        NewModeGuide guide = WinChapterTwoLevel(3, 0).newModeGuide;
 
         Assert.True(guide.gameObject.activeSelf);
         Assert.Equal("PLAY", guide.progressText.text);
-        Assert.Equal(1, PlayerPrefs.GetInt("hide_chapter_current_order"));
+        Assert.Equal(0, PlayerPrefs.GetInt("hide_chapter_current_order"));
         guide.OnClickView();
         NewModeReminderDialog reminder = Live<NewModeReminderDialog>();
         Assert.Equal("The Night Watchman", reminder.titleText.text);
@@ -209,8 +209,8 @@ public class HiddenChapterTests : GameTest
     }
 
     [Theory]
-    [InlineData(3, 0, false)]
-    [InlineData(1, 1, true)]
+    [InlineData(3, 1, false)]
+    [InlineData(1, 0, true)]
     public void WinPageTeaserShowsOnlyForTheNextHiddenChapterToUnlock(int level, int lockProgress, bool shown)
     {
         // hide_chapter_lock_progress is written only by the carousel (Christmas test mode)
