@@ -16,7 +16,7 @@ using UnityEngine.SceneManagement;
 public static class Program
 {
     private const string Help =
-        "commands: load <Scene> | call <Component>[#N] <Method> [args...] | tap <Component>[#N] [x y] | " +
+        "commands: load <Scene> | call <Component>[#N] <Method> [args...] | tap <Component>[#N][/child] [x y] | " +
         "click <x> <y> | back | wait <seconds> | quit";
 
     private static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
@@ -130,9 +130,18 @@ public static class Program
         return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>The live component of that type; "Type#N" picks the N-th of several (from 1).</summary>
+    /// <summary>
+    /// The live component of that type; "Type#N" picks the N-th of several (from 1), and
+    /// "Type/child/path" the object of that name under it (a button a dialog holds, say).
+    /// </summary>
     private static Component Find(string name)
     {
+        int slash = name.IndexOf('/');
+        if (slash > 0)
+        {
+            Transform child = Find(name.Substring(0, slash)).transform.Find(name.Substring(slash + 1));
+            return child != null ? child : throw new ArgumentException("no " + name);
+        }
         string[] parts = name.Split('#');
         int index = parts.Length > 1 ? int.Parse(parts[1], CultureInfo.InvariantCulture) - 1 : 0;
         Component found = UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c.GetType().Name == parts[0]).ElementAtOrDefault(index);
