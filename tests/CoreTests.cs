@@ -6,8 +6,6 @@ using Xunit;
 
 public class CoreTests : GameTest
 {
-    private static string Scene => SceneManager.GetActiveScene().name;
-
     // Home as seen after the intro animation: its top bar with the lives and coins counters is up.
     private void LoadHome()
     {

@@ -28,11 +28,6 @@ public class HiddenChapterTests : GameTest
         FrameLoop.Run(1f);
     }
 
-    private static string Scene
-    {
-        get { return SceneManager.GetActiveScene().name; }
-    }
-
     [Fact]
     public void CarouselStaysHiddenOutsideChristmasTestMode()
     {

@@ -69,10 +69,6 @@ public class NewModeTests : GameTest
         area.OnPointerClick(new PointerEventData(EventSystem.current) { position = screen, pressPosition = screen });
     }
 
-    private static object Field(object target, string name)
-    {
-        return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-    }
 
     private static void TapWindow(int index)
     {
@@ -110,11 +106,11 @@ public class NewModeTests : GameTest
         Live<NewModeGameController>().OnPauseClick();
         FrameLoop.Run(1f);
         PauseDialog pause = Live<PauseDialog>();
-        Assert.False(((Button)Field(pause, "btnFeedback")).gameObject.activeSelf);
+        Assert.False(((Button)Field<object>(pause, "btnFeedback")).gameObject.activeSelf);
         FrameLoop.Run(40f);
         Assert.Equal(0, fails);
 
-        ((Button)Field(pause, "btnContinue")).onClick.Invoke();
+        ((Button)Field<object>(pause, "btnContinue")).onClick.Invoke();
         FrameLoop.Run(25f);
         Assert.Equal(0, fails);
         FrameLoop.Run(10f);

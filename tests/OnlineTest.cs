@@ -52,25 +52,6 @@ public abstract class OnlineTest : GameTest
         return LoginHelper.GetLoginUserInfo();
     }
 
-    protected static string Scene
-    {
-        get { return SceneManager.GetActiveScene().name; }
-    }
-
-    /// <summary>A serialized field as the scene file set it.</summary>
-    protected static T Field<T>(object target, string name)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                return (T)f.GetValue(target);
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
     /// <summary>The feed cells on screen, by level id.</summary>
     protected static PhotoFeedCell Cell(string levelId)
     {

@@ -105,19 +105,6 @@ public abstract class OnlineLevelTest : GameTest
         }
         throw new MissingMethodException(target.GetType().Name, method);
     }
-
-    protected static T Field<T>(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                return (T)f.GetValue(target);
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
 }
 
 public class PhotoBattleTests : OnlineLevelTest

@@ -31,19 +31,6 @@ public class StoryLevelTests : GameTest
         get { return Live<GameController>(); }
     }
 
-    private static T Field<T>(object target, string name)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                return (T)f.GetValue(target);
-            }
-        }
-        throw new MissingFieldException(name);
-    }
-
     /// <summary>A tap on the upper picture at a point of the picture, wherever it is zoomed.</summary>
     private static void Tap(Vector2 local)
     {
