@@ -36,11 +36,6 @@ namespace SimpleJSON
 
         public virtual int Count => 0;
         public bool IsNumber => Tag == JSONNodeType.Number;
-        public bool IsString => Tag == JSONNodeType.String;
-        public bool IsBoolean => Tag == JSONNodeType.Boolean;
-        public bool IsNull => Tag == JSONNodeType.NullValue;
-        public bool IsArray => Tag == JSONNodeType.Array;
-        public bool IsObject => Tag == JSONNodeType.Object;
         public virtual IEnumerable<JSONNode> Children => Array.Empty<JSONNode>();
         public virtual IEnumerable<string> Keys => Array.Empty<string>();
 
@@ -67,12 +62,6 @@ namespace SimpleJSON
         public float AsFloat
         {
             get => (float)AsDouble;
-            set => SetNumber(value);
-        }
-
-        public long AsLong
-        {
-            get => long.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out long l) ? l : (long)AsDouble;
             set => SetNumber(value);
         }
 
@@ -131,14 +120,12 @@ namespace SimpleJSON
 
         public static implicit operator JSONNode(string s) => s == null ? new JSONNull() : new JSONString(s);
         public static implicit operator JSONNode(int n) => new JSONNumber(n);
-        public static implicit operator JSONNode(long n) => new JSONNumber(n);
         public static implicit operator JSONNode(float n) => new JSONNumber(n);
         public static implicit operator JSONNode(double n) => new JSONNumber(n);
         public static implicit operator JSONNode(bool b) => new JSONBool(b);
 
         public static implicit operator string(JSONNode d) => d == null ? null : d.Value;
         public static implicit operator int(JSONNode d) => d == null ? 0 : d.AsInt;
-        public static implicit operator long(JSONNode d) => d == null ? 0L : d.AsLong;
         public static implicit operator float(JSONNode d) => d == null ? 0f : d.AsFloat;
         public static implicit operator double(JSONNode d) => d == null ? 0.0 : d.AsDouble;
         public static implicit operator bool(JSONNode d) => d == null ? false : d.AsBool;

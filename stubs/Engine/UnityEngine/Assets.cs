@@ -90,11 +90,6 @@ namespace UnityEngine
                 .OfType<T>().ToArray();
         }
 
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            return new AsyncOperation { isDone = true };
-        }
-
         private static Object LoadFile(string path, Type type)
         {
             string basePath = Path.Combine(Root, path);
@@ -229,19 +224,6 @@ namespace UnityEngine
         ARGB32 = 5
     }
 
-    public enum FilterMode
-    {
-        Point,
-        Bilinear,
-        Trilinear
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat,
-        Clamp
-    }
-
     public class Texture : Object
     {
         internal int w = 2;
@@ -258,9 +240,6 @@ namespace UnityEngine
             get { return h; }
             set { h = value; }
         }
-
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -394,7 +373,6 @@ namespace UnityEngine
         }
 
         public Vector2 mainTextureOffset { get; set; }
-        public Texture mainTexture { get; set; }
         public Color color { get; set; } = Color.white;
     }
 

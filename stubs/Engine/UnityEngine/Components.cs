@@ -10,11 +10,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public float fieldOfView = 60f;
         public float depth;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
 
         /// <summary>The camera tagged MainCamera; a scene that has none gets a blank one.</summary>
         public static Camera main
@@ -53,13 +49,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
-
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
@@ -67,16 +56,12 @@ namespace UnityEngine
         public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceCamera;
-        public float planeDistance { get; set; } = 100f;
-        public float scaleFactor { get; set; } = 1f;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public struct AnimatorStateInfo
@@ -90,18 +75,9 @@ namespace UnityEngine
         {
             get { return 1f; }
         }
-
-        public bool IsName(string name)
-        {
-            return false;
-        }
     }
 
     public struct AnimatorClipInfo
-    {
-    }
-
-    public class RuntimeAnimatorController : Object
     {
     }
 
@@ -111,16 +87,10 @@ namespace UnityEngine
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void SetTrigger(string name)
         {
             parameters[name] = true;
-        }
-
-        public void ResetTrigger(string name)
-        {
-            parameters.Remove(name);
         }
 
         public void SetBool(string name, bool value)
@@ -136,11 +106,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             parameters[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
         }
 
         public void SetFloat(string name, float value)
@@ -191,8 +156,6 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public float volume { get; set; } = 1f;
         public bool playOnAwake { get; set; }
         public bool isPlaying { get; private set; }
 
@@ -209,11 +172,6 @@ namespace UnityEngine
         public void Pause()
         {
             isPlaying = false;
-        }
-
-        public void UnPause()
-        {
-            isPlaying = clip != null;
         }
 
         public void PlayOneShot(AudioClip oneShot)
@@ -246,7 +204,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
 
         public override Bounds bounds
         {
@@ -330,8 +287,6 @@ namespace UnityEngine
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float gravityScale { get; set; } = 1f;
-        public bool simulated { get; set; } = true;
 
         public void AddForce(Vector2 force)
         {
@@ -400,12 +355,6 @@ namespace UnityEngine
         {
             Vector3 local = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
             localPoint = new Vector2(local.x, local.y);
-            return true;
-        }
-
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
             return true;
         }
 

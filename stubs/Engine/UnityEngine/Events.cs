@@ -16,11 +16,6 @@ namespace UnityEngine.Events
         {
             listeners.Clear();
         }
-
-        public int GetPersistentEventCount()
-        {
-            return 0;
-        }
     }
 
     public class UnityEvent : UnityEventBase

@@ -19,7 +19,6 @@ namespace UnityEngine
             public MonoBehaviour Target;
             public string Method;
             public float Time;
-            public float Repeat;
         }
 
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -122,9 +121,9 @@ namespace UnityEngine
             destroys.RemoveAll(d => Object.IsNull(d.target));
         }
 
-        internal static void ScheduleInvoke(MonoBehaviour target, string method, float delay, float repeat)
+        internal static void ScheduleInvoke(MonoBehaviour target, string method, float delay)
         {
-            invocations.Add(new Invocation { Target = target, Method = method, Time = Time.time + delay, Repeat = repeat });
+            invocations.Add(new Invocation { Target = target, Method = method, Time = Time.time + delay });
         }
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
@@ -145,14 +144,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (inv.Repeat > 0)
-                {
-                    inv.Time += inv.Repeat;
-                }
-                else
-                {
-                    invocations.Remove(inv);
-                }
+                invocations.Remove(inv);
                 if (!inv.Target.destroyed)
                 {
                     Lifecycle.Send(inv.Target, inv.Method);
@@ -416,8 +408,6 @@ namespace UnityEngine
         {
             get { return isDone ? 1f : 0f; }
         }
-
-        public bool allowSceneActivation { get; set; } = true;
 
         public event Action<AsyncOperation> completed;
 

@@ -181,11 +181,6 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, kHttpVerbPOST) { downloadHandler = new DownloadHandlerBuffer(), sections = multipartFormSections };
         }
 
-        public static string EscapeURL(string s)
-        {
-            return Uri.EscapeDataString(s ?? "");
-        }
-
         public void SetRequestHeader(string name, string value)
         {
             headers[name] = value;
@@ -260,10 +255,6 @@ namespace UnityEngine.Networking
             {
                 done = true;
             }
-        }
-
-        public void Abort()
-        {
         }
 
         public void Dispose()

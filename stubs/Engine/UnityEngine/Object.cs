@@ -22,13 +22,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         internal static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.destroyed;
@@ -193,12 +186,6 @@ namespace UnityEngine
         }
     }
 
-    public enum HideFlags
-    {
-        None = 0,
-        HideAndDontSave = 61
-    }
-
     public sealed class GameObject : Object
     {
         internal static readonly List<GameObject> all = new List<GameObject>();
@@ -275,8 +262,6 @@ namespace UnityEngine
             get { return activeSelf; }
             set { SetActive(value); }
         }
-
-        public bool isStatic { get; set; }
 
         public Scene scene
         {
@@ -443,11 +428,6 @@ namespace UnityEngine
             return FindGameObjectsWithTag(tag).FirstOrDefault();
         }
 
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return all.Where(go => !go.destroyed && !go.isAsset && go.activeInHierarchy && go.tag == tag).ToArray();
@@ -586,8 +566,6 @@ namespace UnityEngine
         [NonSerialized] internal bool started;
         [NonSerialized] internal bool onEnableSent;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return FrameLoop.StartCoroutine(this, routine, null);
@@ -626,12 +604,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            FrameLoop.ScheduleInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            FrameLoop.ScheduleInvoke(this, methodName, time, repeatRate);
+            FrameLoop.ScheduleInvoke(this, methodName, time);
         }
 
         public void CancelInvoke()

@@ -64,12 +64,6 @@ namespace UnityEngine.SceneManagement
             LoadScene(sceneName);
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            LoadScene(sceneName);
-            return new AsyncOperation { isDone = true };
-        }
-
         internal static void LoadPending()
         {
             if (pending == null)

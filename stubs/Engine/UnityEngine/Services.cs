@@ -20,7 +20,6 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance(float dt)
         {
@@ -77,8 +76,6 @@ namespace UnityEngine
         {
             get { return false; }
         }
-
-        public static int targetFrameRate { get; set; }
 
         public static string persistentDataPath
         {
@@ -140,33 +137,14 @@ namespace UnityEngine
             Log(message);
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
-        public static void LogWarning(object message)
-        {
-            Application.Log(message?.ToString() ?? "Null", "", LogType.Warning);
-        }
-
         public static void LogError(object message)
         {
             Application.Log(message?.ToString() ?? "Null", "", LogType.Error);
         }
 
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
-        }
-
         public static void LogException(Exception exception)
         {
             Application.Log(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
         }
     }
 
@@ -259,13 +237,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 420f;
-        public static int sleepTimeout { get; set; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
     }
 
     public enum KeyCode
@@ -278,22 +249,10 @@ namespace UnityEngine
         Mouse0 = 323
     }
 
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
-    }
-
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>Input state; the host and the tests set it, and it lasts one frame.</summary>
@@ -306,7 +265,6 @@ namespace UnityEngine
         private static readonly List<Touch> touches = new List<Touch>();
 
         public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static int touchCount
         {
@@ -380,11 +338,6 @@ namespace UnityEngine
     {
         private static System.Random rng = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            rng = new System.Random(seed);
-        }
-
         public static int Range(int min, int max)
         {
             return max <= min ? min : rng.Next(min, max);
@@ -421,44 +374,20 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Epsilon = float.Epsilon;
-        public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
         public static float Min(float a, float b) => Math.Min(a, b);
         public static int Min(int a, int b) => Math.Min(a, b);
-        public static float Min(params float[] values) => values.Min();
         public static float Max(float a, float b) => Math.Max(a, b);
         public static int Max(int a, int b) => Math.Max(a, b);
-        public static float Max(params float[] values) => values.Max();
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float v) => a == b ? 0f : Clamp01((v - a) / (b - a));
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
-        public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
-        public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
-        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Math.Abs(t - length);
-        }
-        public static float MoveTowards(float current, float target, float maxDelta) =>
-            Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
     }
 
     public static class JsonUtility
@@ -468,11 +397,6 @@ namespace UnityEngine
         public static T FromJson<T>(string json)
         {
             return JsonSerializer.Deserialize<T>(json, options);
-        }
-
-        public static string ToJson(object obj)
-        {
-            return JsonSerializer.Serialize(obj, obj.GetType(), options);
         }
     }
 
@@ -511,11 +435,6 @@ namespace UnityEngine
             }
             color = new Color((v >> 24 & 0xFF) / 255f, (v >> 16 & 0xFF) / 255f, (v >> 8 & 0xFF) / 255f, (v & 0xFF) / 255f);
             return true;
-        }
-
-        public static string ToHtmlStringRGB(Color color)
-        {
-            return string.Format("{0:X2}{1:X2}{2:X2}", (int)(color.r * 255), (int)(color.g * 255), (int)(color.b * 255));
         }
     }
 

@@ -25,18 +25,10 @@ namespace UnityEngine.UI
         public virtual void SetNativeSize()
         {
         }
-
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            Color c = color;
-            c.a = alpha;
-            color = c;
-        }
     }
 
     public class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Image : MaskableGraphic
@@ -49,21 +41,9 @@ namespace UnityEngine.UI
             Filled
         }
 
-        public enum FillMethod
-        {
-            Horizontal,
-            Vertical,
-            Radial90,
-            Radial180,
-            Radial360
-        }
-
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get; set; }
         public float fillAmount { get; set; } = 1f;
         public Type type { get; set; }
-        public FillMethod fillMethod { get; set; }
-        public bool preserveAspect { get; set; }
 
         public override void SetNativeSize()
         {
@@ -77,7 +57,6 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
 
         public override void SetNativeSize()
         {
@@ -92,9 +71,7 @@ namespace UnityEngine.UI
     {
         public string text { get; set; } = "";
         public int fontSize { get; set; } = 14;
-        public Font font { get; set; }
         public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
     }
 
     public class Selectable : UIBehaviour
@@ -128,10 +105,6 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         public class OnChangeEvent : UnityEvent<string>
         {
         }
@@ -148,8 +121,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public int characterLimit { get; set; }
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
     }
 
@@ -163,8 +134,6 @@ namespace UnityEngine.UI
 
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
         public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
@@ -189,16 +158,10 @@ namespace UnityEngine.UI
             get { return normalized.y; }
             set { normalizedPosition = new Vector2(normalized.x, value); }
         }
-
-        public void StopMovement()
-        {
-            velocity = Vector2.zero;
-        }
     }
 
     public abstract class LayoutGroup : UIBehaviour
     {
-        public TextAnchor childAlignment { get; set; }
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
@@ -231,21 +194,11 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode
-        {
-            ConstantPixelSize,
-            ScaleWithScreenSize,
-            ConstantPhysicalSize
-        }
-
-        public ScaleMode uiScaleMode { get; set; } = ScaleMode.ScaleWithScreenSize;
         public Vector2 referenceResolution { get; set; } = new Vector2(1080, 1920);
-        public float matchWidthOrHeight { get; set; }
     }
 
     public class Mask : UIBehaviour
     {
-        public bool showMaskGraphic { get; set; } = true;
     }
 
     public class GraphicRaycaster : UIBehaviour
