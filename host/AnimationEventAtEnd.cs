@@ -12,7 +12,7 @@ public class AnimationEventAtEnd : MonoBehaviour
     private IEnumerator Start()
     {
         yield return new WaitForSeconds(length);
-        if (GetComponent<Animator>() != null)
+        if (TryGetComponent(out Animator animator))
         {
             SendMessage(function);
         }
