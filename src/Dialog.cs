@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -148,12 +149,7 @@ public class Dialog : MonoBehaviour {
         }
         // 关闭动画
         PlayCloseAnim(() => {
-            while (dialogs.Count > 0 && dialogs.Contains(this)) {
-                Dialog dlg = dialogs.Pop();
-                if (dlg == this) {
-                    break;
-                }
-            }
+            dialogs = new Stack<Dialog>(dialogs.Where(dlg => dlg != this).Reverse());
             if (onComplete != null) {
                 onComplete();
             }

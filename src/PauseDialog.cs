@@ -182,6 +182,7 @@ public class PauseDialog : Dialog<PauseDialogContext>
 		}
 		else
 		{
+			Close();
 			DialogUtil.ShowDialogWithContext<QuitGameDialogContext>("QuitGameDialog", new QuitGameDialogContext
 			{
 				TargetAction = QuitGameTargetType.GoHome
@@ -216,6 +217,7 @@ public class PauseDialog : Dialog<PauseDialogContext>
 		}
 		else
 		{
+			Close();
 			DialogUtil.ShowDialogWithContext<QuitGameDialogContext>("QuitGameDialog", new QuitGameDialogContext
 			{
 				TargetAction = QuitGameTargetType.GoToList

@@ -53,8 +53,7 @@ public class OnlineTests : OnlineTest
         AssertNoErrors();
     }
 
-    [Fact]
-    public void ALoginTheServerCannotAnswerShowsAnErrorAndStaysLoggedOut()
+    private void FailLogin()
     {
         server.Stop();
         Load("BattleMain");
@@ -63,11 +62,29 @@ public class OnlineTests : OnlineTest
         Live<UserLoginDialog>().OnGuestBtnClick();
         WaitFor(() => Live<ErrorMsgDialog>() != null);
         FrameLoop.Run(1f);
+    }
+
+    [Fact]
+    public void ALoginTheServerCannotAnswerShowsAnErrorAndStaysLoggedOut()
+    {
+        FailLogin();
 
         Assert.False(LoginHelper.IsLoggedIn());
         Assert.Null(Live<UserLoginDialog>());
         Assert.Null(Live<LoadingDialog2>());
         Assert.True(Field<Canvas>(Main, "photoListBar").gameObject.activeSelf);
+    }
+
+    // J63
+    [Fact]
+    public void BackClosesTheErrorThatOpenedWhileTheLoadingDialogClosed()
+    {
+        FailLogin();
+        Input.PressKey(KeyCode.Escape);
+        FrameLoop.Run(1f);
+
+        Assert.Null(Live<ErrorMsgDialog>());
+        Assert.Equal("BattleMain", Scene);
     }
 
     [Fact]

@@ -223,6 +223,25 @@ public class StoryLevelTests : GameTest
         AssertNoErrors();
     }
 
+    [Fact]
+    public void AMoreTimeVideoFromTheFailureDialogGivesTheHeartBackAnd60Seconds()
+    {
+        Play(1, 2);
+        int hearts = WalletManager.Instance.Hearts;
+        FrameLoop.Run(121f);
+
+        Live<FailureDialog>().OnExtraTimeBtnClick();
+        AndroidAdBridge.Instance.OnAdRewarded("10");
+        AndroidAdBridge.Instance.OnAdClosed("10");
+        FrameLoop.Run(1f);
+
+        Assert.Null(Live<FailureDialog>());
+        Assert.Equal(hearts, WalletManager.Instance.Hearts);
+        Assert.InRange(TimeLeft, 58f, 60f);
+        Win();
+        Assert.NotNull(Live<WinDialog>());
+    }
+
     // J24
     [Fact]
     public void FailingLosesAHeartAndTryAgainReplaysTheLevel()
@@ -298,6 +317,24 @@ public class StoryLevelTests : GameTest
         FrameLoop.Run(1f);
         Assert.Equal(hearts - 1, WalletManager.Instance.Hearts);
         Assert.NotNull(Live<ChaptersController>());
+    }
+
+    [Fact]
+    public void TheQuitQuestionTakesThePauseDialogsPlaceAndCancelResumesTheLevel()
+    {
+        Play(1, 2);
+        FrameLoop.Run(31f);
+        Game.OnPauseClick();
+        FrameLoop.Run(1f);
+        Click(Live<PauseDialog>(), "btnHome");
+        FrameLoop.Run(1f);
+        Assert.Null(Live<PauseDialog>());
+        float paused = TimeLeft;
+
+        Live<QuitGameDialog>().OnCancleClicked();
+        FrameLoop.Run(2f);
+        Assert.Null(Live<QuitGameDialog>());
+        Assert.True(TimeLeft < paused - 0.5f);
     }
 
     [Fact]
