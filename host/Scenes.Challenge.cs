@@ -15,6 +15,14 @@ public static partial class Scenes
             Set(go.GetComponent<ChallengeInitItems>(), "content", content);
         });
 
+        // The challenge's hint tip is a prefab of its own, which HintTipAnim shows for a while.
+        SceneManager.RegisterScene("Challenge", new[] { typeof(ChallengeController) }, roots =>
+        {
+            var challenge = (ChallengeController)roots[0];
+            Object.DestroyImmediate(challenge.hintTipPrefab);
+            challenge.hintTipPrefab = Prefab(typeof(HintTipAnim));
+        });
+
         // The Christmas scene: its camera is the main camera and keeps to the level's bounds; the
         // bottom bar copies a hidden clue slot for each clue.
         SceneManager.RegisterScene("ChristmasGame", new[] { typeof(ChristmasController), typeof(MouseDispatcher) }, roots =>

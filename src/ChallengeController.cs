@@ -137,6 +137,7 @@ public class ChallengeController : BaseController
         GameEvents.ChallengeTimeOutEvent.AddListener(OnTimeOut);
         GameEvents.ChallengeTimeLeftEvent.AddListener(OnTimeLeft);
         GameEvents.ChallengeReviveEvent.AddListener(OnRevive);
+        GameEvents.GameAddTimeEvent.AddListener(OnAddTime);
 
         PreLoadAds();
 
@@ -154,6 +155,7 @@ public class ChallengeController : BaseController
         }
         challengeInitItems = Resources.Load<ChallengeInitItems>("Challenge/Challenge");
         challengeInitItems = Instantiate(challengeInitItems, levelContainer);
+        isHintOnGoing = false;
         challengeInitItems.SetDifficulty(difficultyScale);
         if (challengeInitItems.option_answer)
         {
@@ -175,6 +177,7 @@ public class ChallengeController : BaseController
         GameEvents.ClickWrongEvent.RemoveListener(OnWrongEvent);
         GameEvents.ChallengeTimeOutEvent.RemoveListener(OnTimeOut);
         GameEvents.ChallengeReviveEvent.RemoveListener(OnRevive);        
+        GameEvents.GameAddTimeEvent.RemoveListener(OnAddTime);
     }
     protected override bool HandleBackEvent()
     {
@@ -248,6 +251,12 @@ public class ChallengeController : BaseController
     {
         gameState = GameState.Ready;
         challengeTimer.Resume();
+    }
+
+    void OnAddTime(float extraTime)
+    {
+        gameState = GameState.Ready;
+        challengeTimer.AddTime(extraTime, FinishAni);
     }
 
     public void OnRelive()
@@ -359,7 +368,7 @@ public class ChallengeController : BaseController
 
     void ShowHint(bool consumedCoins) {
         isHintOnGoing = true;
-
+        Instantiate(hintTipPrefab, challengeInitItems.answer);
     }
     private void LogHint(AnswerPosition answerPosition, bool isConsumedCoins)
     {

@@ -170,6 +170,24 @@ public class ChallengeTests : GameTest
         Assert.Equal(shop, Live<ChallengeTimeOutDialog>() != null);
     }
 
+    [Fact]
+    public void MoreTimeLetsTheChallengeGoOnUntilItEndsAgain()
+    {
+        StartChallenge(ChallengeType.Diminishing);
+        TapWrongItem();
+        WalletManager.Instance.AddCoins(400 - WalletManager.Instance.Coins);
+
+        Live<ChallengeTimeOutDialog>().OnAddTime();
+        FrameLoop.Run(1f);
+
+        Assert.Equal("01:16", Live<ChallengeTimer>().timeText.text);
+        FindOddItem();
+        Assert.Equal("SCORE: 1", Live<ChallengeController>().ScoreText.text);
+        TapWrongItem();
+        Assert.NotNull(Live<ChallengeTimeOutDialog>());
+        AssertNoErrors();
+    }
+
     [Theory]
     [InlineData("OnRetryClick", "Challenge")]
     [InlineData("OnHomeClick", "Home")]
@@ -214,9 +232,13 @@ public class ChallengeTests : GameTest
 
         Assert.Equal(100, WalletManager.Instance.Coins);
         Assert.Null(Live<UnlockHintDialog>());
+        Assert.Same(Live<ChallengeInitItems>().answer, Live<HintTipAnim>().transform.parent);
+        FindOddItem();
         Live<ChallengeController>().OnHintClick();
         FrameLoop.Run(0.5f);
         Assert.Null(Live<UnlockHintDialog>());
+        Assert.Equal(100, WalletManager.Instance.Coins);
+        Assert.Same(Live<ChallengeInitItems>().answer, Live<HintTipAnim>().transform.parent);
         AssertNoErrors();
     }
 

@@ -21,11 +21,10 @@ public class HiddenChapterTests : GameTest
         return entered;
     }
 
-    /// <summary>Ends the story animation on screen, as its last frame does.</summary>
+    /// <summary>Lets the story animation on screen play to its end.</summary>
     private static void FinishAnimation()
     {
-        Live<Destroyable>().SendMessage("Destroy");
-        FrameLoop.Run(1f);
+        FrameLoop.Run(5f);
     }
 
     [Fact]

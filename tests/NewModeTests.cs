@@ -6,12 +6,6 @@ using Xunit;
 
 public class NewModeTests : GameTest
 {
-    // Level 101 (memory): three windows on its answer picture; the level's answer is the second.
-    private static readonly Vector2[] Windows = { new Vector2(-300f, 120f), new Vector2(0f, 120f), new Vector2(300f, 120f) };
-
-    // Level 102 (find): the two places to find on its picture.
-    private static readonly Vector2[] Spots = { new Vector2(-250f, -160f), new Vector2(220f, 140f) };
-
     private int wins;
     private int fails;
 
@@ -20,26 +14,8 @@ public class NewModeTests : GameTest
         // A new player has not failed a new-mode level yet.
         Reg.isNewModePlayFirstFail = true;
 
-        NewModePictureArea memory = Resources.Load<NewModePictureArea>("NewModeLevels/Level_101");
-        memory.answerTransform.sizeDelta = new Vector2(1000f, 740f);
-        memory.choices = Regions(memory.answerTransform, Windows);
-        PictureFindArea find = Resources.Load<PictureFindArea>("NewModeLevels/Level_102");
-        find.rawImage.rectTransform.sizeDelta = new Vector2(1000f, 740f);
-        find.choices = Regions(find.rawImage.transform, Spots);
-
         GameEvents.GameWinEvent.AddListener(() => wins++);
         GameEvents.GameFailEvent.AddListener(() => fails++);
-    }
-
-    private static RectTransform[] Regions(Transform picture, Vector2[] places)
-    {
-        RectTransform[] regions = SceneContent.Blanks<RectTransform>(picture, "region", places.Length);
-        for (int i = 0; i < places.Length; i++)
-        {
-            regions[i].anchoredPosition = places[i];
-            regions[i].sizeDelta = new Vector2(160f, 160f);
-        }
-        return regions;
     }
 
     /// <summary>Enters hidden chapter 2 (new mode: 101, 102) at a progress, as its Play button does.</summary>
@@ -73,7 +49,7 @@ public class NewModeTests : GameTest
     private static void TapWindow(int index)
     {
         NewModePictureArea area = Live<NewModePictureArea>();
-        Tap(area, area.answerTransform, Windows[index]);
+        Tap(area, area.answerTransform, Scenes.MemoryWindows[index]);
     }
 
     [Fact]
@@ -153,15 +129,15 @@ public class NewModeTests : GameTest
             case Play.FindAllSpots:
                 EnterModeChapter(1);
                 PictureFindArea area = Live<PictureFindArea>();
-                Tap(area, area.rawImage.transform, Spots[0]);
-                Tap(area, area.rawImage.transform, Spots[0]);
+                Tap(area, area.rawImage.transform, Scenes.FindSpots[0]);
+                Tap(area, area.rawImage.transform, Scenes.FindSpots[0]);
                 Assert.Equal(0, wins);
-                Tap(area, area.rawImage.transform, Spots[1]);
+                Tap(area, area.rawImage.transform, Scenes.FindSpots[1]);
                 break;
             case Play.FindTimeRunsOut:
                 EnterModeChapter(1);
                 PictureFindArea findArea = Live<PictureFindArea>();
-                Tap(findArea, findArea.rawImage.transform, Spots[1]);
+                Tap(findArea, findArea.rawImage.transform, Scenes.FindSpots[1]);
                 FrameLoop.Run(25f);
                 Assert.Equal(0, fails);
                 FrameLoop.Run(5f);
@@ -263,7 +239,7 @@ public class NewModeTests : GameTest
         // and the faces the figure steps through. The stand-in grows a PictureFindArea on a blank
         // prefab that GameFindMode asks for one, so the area is set up here as GameFindMode would.
         NewModeChoiceArea prefab = Resources.Load<NewModeChoiceArea>("NewModeLevels/DressUp");
-        prefab.choices = Regions(prefab.transform, new Vector2[4]);
+        prefab.choices = Scenes.Regions(prefab.transform, new Vector2[4]);
         prefab.targetsPos = SceneContent.Blanks<Transform>(prefab.transform, "target", 4);
         prefab.manFaces = new Sprite[4];
         prefab.womanFaces = new Sprite[4];
