@@ -7,20 +7,10 @@ using Xunit;
 
 public class ChristmasTests : GameTest
 {
-    /// <summary>Lays out a clue in a level prefab, as the prefab holds it.</summary>
-    private static T LayOutClue<T>(int level, int clueId, Vector2 at, int endStatus = 1, int sortingOrder = 0) where T : BaseClue
+    /// <summary>The clues host/ lays out in a level prefab, in the order of the level data.</summary>
+    private static BaseClue[] LevelClues(int level)
     {
-        var go = new GameObject(typeof(T).Name);
-        go.transform.SetParent(Resources.Load<ChristmasGameArea>(string.Format("Christmas/Levels/Level_{0:000}", level)).transform);
-        go.transform.position = at;
-        go.AddComponent<BoxCollider2D>().size = new Vector2(40, 40);
-        go.AddComponent<SpriteRenderer>().sortingOrder = sortingOrder;
-        T clue = go.AddComponent<T>();
-        clue.clueId = clueId;
-        clue.isTarget = true;
-        clue.endStatus = endStatus;
-        clue.correctPrefab = Resources.Load<CorrectChristmas>("Prefabs/CorrectChristmas").gameObject;
-        return clue;
+        return Resources.Load<ChristmasGameArea>(string.Format("Christmas/Levels/Level_{0:000}", level)).GetComponentsInChildren<BaseClue>();
     }
 
     private static void TapAt(Vector2 at)
@@ -69,22 +59,18 @@ public class ChristmasTests : GameTest
     [Fact]
     public void FindingEveryClueWinsTheLevel()
     {
-        LayOutClue<DecorationClue>(1, 1, new Vector2(100, 100));
-        LayOutClue<TreeTargetClue>(1, 1, new Vector2(300, 100));
-        LayOutClue<FencesClue>(1, 2, new Vector2(500, 100), endStatus: 2);
         PlayHiddenChristmasLevel(0);
         Assert.Equal("ChristmasGame", SceneManager.GetActiveScene().name);
 
-        TapAt(new Vector2(100, 100));
-        TapAt(new Vector2(100, 100));
+        TapAt(Scenes.CluePositions[0]);
+        TapAt(Scenes.CluePositions[0]);
         Assert.Equal("1", ClueItems()[0].text.GetComponent<Text>().text);
-        TapAt(new Vector2(300, 100));
-        TapAt(new Vector2(500, 100));
+        TapAt(Scenes.CluePositions[1]);
         Assert.True(ClueItems()[0].isFinded);
         Assert.False(ClueItems()[1].isFinded);
         Assert.Equal(1, ChristmasLevelManager.Instance.CurrentLevel);
 
-        TapAt(new Vector2(500, 100));
+        TapAt(Scenes.CluePositions[2]);
         FrameLoop.Run(2.5f);
 
         Assert.True(ClueItems()[1].isFinded);
@@ -101,13 +87,14 @@ public class ChristmasTests : GameTest
     [InlineData(false, 3, false)] // a clue that is no target is never found
     public void AClueIsFoundAtTheEndOfItsStates(bool target, int taps, bool found)
     {
-        FreakClue clue = LayOutClue<FreakClue>(2, 1, new Vector2(200, 200), endStatus: 3);
+        BaseClue clue = LevelClues(2)[0];
+        clue.endStatus = 3;
         clue.isTarget = target;
         PlayHiddenChristmasLevel(1);
 
         for (int i = 0; i < taps; i++)
         {
-            TapAt(new Vector2(200, 200));
+            TapAt(Scenes.CluePositions[0]);
         }
 
         Assert.Equal(found, ClueItems()[0].isFinded);
@@ -118,15 +105,15 @@ public class ChristmasTests : GameTest
     [Fact]
     public void TheTopmostClueTakesTheTap()
     {
-        LayOutClue<DecorationClue>(2, 9, new Vector2(200, 200), sortingOrder: 5);
-        LayOutClue<DecorationClue>(2, 1, new Vector2(210, 210), sortingOrder: 2);
-        PlayHiddenChristmasLevel(1);
+        BaseClue sock = LevelClues(1)[2];
+        sock.transform.position = Scenes.CluePositions[0] + new Vector2(50, 50);
+        sock.GetComponent<SpriteRenderer>().sortingOrder = 5;
+        PlayHiddenChristmasLevel(0);
 
-        TapAt(new Vector2(205, 205));
-        Assert.False(ClueItems()[0].isFinded);
-        TapAt(new Vector2(225, 225));
+        TapAt(Scenes.CluePositions[0] + new Vector2(25, 25));
 
-        Assert.True(ClueItems()[0].isFinded);
+        Assert.Equal("2", ClueItems()[0].text.GetComponent<Text>().text);
+        Assert.True(ClueItems()[1].isFinded);
     }
 
     [Fact]
@@ -183,13 +170,10 @@ public class ChristmasTests : GameTest
     [Fact]
     public void TheWinDialogGoesOnToTheNextHiddenLevel()
     {
-        LayOutClue<DecorationClue>(1, 1, new Vector2(100, 100));
-        LayOutClue<DecorationClue>(1, 1, new Vector2(200, 100));
-        LayOutClue<DecorationClue>(1, 2, new Vector2(300, 100));
         PlayHiddenChristmasLevel(0);
-        TapAt(new Vector2(100, 100));
-        TapAt(new Vector2(200, 100));
-        TapAt(new Vector2(300, 100));
+        TapAt(Scenes.CluePositions[0]);
+        TapAt(Scenes.CluePositions[1]);
+        TapAt(Scenes.CluePositions[2]);
         FrameLoop.Run(2.5f);
         ChristmasController played = Live<ChristmasController>();
 
@@ -206,14 +190,14 @@ public class ChristmasTests : GameTest
     [Fact]
     public void TheClearDialogEndsTheHiddenChapter()
     {
-        LayOutClue<DecorationClue>(2, 1, new Vector2(100, 100));
         PlayHiddenChristmasLevel(1);
-        TapAt(new Vector2(100, 100));
+        TapAt(Scenes.CluePositions[0]);
         FrameLoop.Run(2.5f);
         Assert.Equal(2, CPlayerPrefs.GetInt("hide_chapter_6"));
         ChristmasClearDialog dialog = Live<ChristmasClearDialog>();
         FrameLoop.Run(6f);
         AssertNoErrors();
+        Assert.True(Field<Button>(dialog, "nextBtn").gameObject.activeSelf);
 
         Press(dialog, "nextBtn");
         FrameLoop.Run(1f);
