@@ -306,7 +306,7 @@ public class ChallengeController : BaseController
             return;
 		}
 
-        AppRewardAd.Hint.ShowAd();
+        GetCoinsDialog.WatchVideo();
     }
 
     public void OnTimeOut()

@@ -197,8 +197,8 @@ public class EnergyDialog : Dialog
 
                 }
                 WalletManager.Instance.ConsumeCoins (GetCurrentCost ());
-                WalletManager.Instance.RefillHearts ();
                 PlatformUtils.ReportEvent ("spent_coin", "refill_lives", GetCurrentCost ().ToString ());
+                WalletManager.Instance.RefillHearts ();
                 FirebaseAnalyticsUtil.recordUserBehavior("Live_empty_cost_1000");
             }
         }

@@ -451,7 +451,7 @@ public class GameController : BaseController
         }
         else
         {
-            AppRewardAd.Hint.ShowAd();
+            GetCoinsDialog.WatchVideo();
         }
     }
 

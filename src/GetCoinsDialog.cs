@@ -5,6 +5,7 @@ public class GetCoinsDialog : Dialog
 {
     public GameObject checkedObject;
     private bool isChecked = true;
+    private static bool isRewarded;
 
     public override void Show() {
         base.Show();
@@ -13,12 +14,31 @@ public class GetCoinsDialog : Dialog
     }
 
     public void OnWatchClicked () {
-        AppRewardAd.Hint.ShowAd();
+        WatchVideo();
         Close();
         if (isChecked) {
             ConfigController.SetGetCoinsDontShowAgain();
         }
         
+    }
+
+    public static void WatchVideo() {
+        Reg.EventDispatcher.AddEventListener<AppEvent<string>>("hintVideoRewarded", OnVideoRewarded);
+        Reg.EventDispatcher.AddEventListener<AppEvent>("hintVideoClosed", OnVideoClosed);
+        AppRewardAd.Hint.ShowAd();
+    }
+
+    private static void OnVideoRewarded(AppEvent<string> evt) {
+        isRewarded = true;
+    }
+
+    private static void OnVideoClosed(AppEvent evt) {
+        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("hintVideoRewarded", OnVideoRewarded);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent>("hintVideoClosed", OnVideoClosed);
+        if (isRewarded) {
+            isRewarded = false;
+            AddCoinsAnimation.AddCoins(ConfigController.CoinsOnShopVideoReward, Vector3.zero);
+        }
     }
 
     public void OnCheckClicked() {

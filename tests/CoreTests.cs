@@ -58,6 +58,7 @@ public class CoreTests : GameTest
         dialog.OnRefillClicked();
         Assert.Equal(5, WalletManager.Instance.Hearts);
         Assert.Equal(100, WalletManager.Instance.Coins);
+        Assert.Contains("Log: Analytics.SE: spent_coin,refill_lives,1000", log);
         AssertNoErrors();
     }
 

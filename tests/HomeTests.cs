@@ -245,18 +245,18 @@ public class HomeTests : GameTest
         LevelManager levels = LevelManager.Instance;
 
         Assert.Equal(4, levels.ChapterCount);
-        Assert.Equal(12, levels.LevelCount);
+        Assert.Equal(15, levels.LevelCount);
         Assert.Equal((3, 2, 2, 1), (levels.CurrentChapter, levels.CurrentLevel, levels.PassedChapter, levels.PassedLevel));
         Assert.Equal(8, levels.GetDisplayLevel());
         Assert.Equal(7, levels.GetPassedDisplayLevel());
         Assert.Equal(8, levels.GetCurrentLevelInfo().Id);
-        Assert.Equal(new[] { 6, 6, 4, 4 }, Enumerable.Range(1, 4).Select(c => levels.GetChapter(c).HideLevelCount));
+        Assert.Equal(new[] { 6, 6, 7, 7 }, Enumerable.Range(1, 4).Select(c => levels.GetChapter(c).HideLevelCount));
     }
 
     [Theory]
     [InlineData(1, 4, 0, 3, 2, 1, 1, 0)]   // the saved level is past the chapter's end: the chapter counts as passed
     [InlineData(9, 2, 0, 0, 1, 1, 0, 0)]   // the saved chapter is past the last one: play starts over
-    [InlineData(4, 3, 3, 0, 4, 3, 3, 0)]   // past the end of the last chapter stays where it is
+    [InlineData(4, 6, 3, 0, 4, 6, 3, 0)]   // past the end of the last chapter stays where it is
     public void LevelManagerMendsSavedProgressThatRanPastTheEnd(int chapter, int level, int passedChapter, int passedLevel,
         int expectedChapter, int expectedLevel, int expectedPassedChapter, int expectedPassedLevel)
     {

@@ -151,10 +151,12 @@ public class ShopTests : GameTest
 
     // J11
     [Fact]
-    public void BuyingCoinsStaysUnpaidHereAndAFailedAnswerEndsTheWait()
+    public void CoinCounterOpensTheShopWhereBuyingStaysUnpaidAndAFailedAnswerEndsTheWait()
     {
+        HomeAnim.isDisplayed = true;
         Load("Home");
-        OpenShop();
+        Live<CoinGroup>().OnClick();
+        FrameLoop.Run(1f);
         Assert.Equal(new[] { "200", "600", "1500", "4000" }, Object.FindObjectsOfType<ShopCell>().Select(c => c.titleText.text));
         Assert.Equal("$2.99", Object.FindObjectsOfType<ShopCell>()[1].priceText.text);
 
@@ -289,7 +291,7 @@ public class ShopTests : GameTest
     public void WinPageVideoBonusOpensTheSpinWhenTheDrawWasASpin()
     {
         WinDialog win = WinLevel(1, 2);
-        // The draw gives a spin only from display level 12 on, past the levels the data holds.
+        // The draw gives a spin only from display level 12 on, 30 % of the time.
         typeof(WinDialog).GetField("mGiftType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(win, GiftType.SpinReward);
         int coins = Coins;
 
@@ -357,6 +359,27 @@ public class ShopTests : GameTest
 
         Assert.Null(Live<GetCoinsDialog>());
         Assert.Equal(100, Coins);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void AVideoWatchedForCoinsCreditsThemOnceWhenClosedAfterItsReward()
+    {
+        Load("Home");
+        Load("Game", 2f);
+        DialogUtil.ShowDialog("GetCoinsDialog");
+        FrameLoop.Run(1f);
+        Live<GetCoinsDialog>().OnWatchClicked();
+        AndroidAdBridge.Instance.OnAdRewarded("3");
+        AndroidAdBridge.Instance.OnAdClosed("3");
+        FrameLoop.Run(2f);
+        Assert.Equal(100 + ConfigController.CoinsOnShopVideoReward, Coins);
+
+        // the same video after an ad-paid hint pays nothing
+        AndroidAdBridge.Instance.OnAdRewarded("3");
+        AndroidAdBridge.Instance.OnAdClosed("3");
+        FrameLoop.Run(2f);
+        Assert.Equal(300, Coins);
         AssertNoErrors();
     }
 

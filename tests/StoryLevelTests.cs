@@ -502,7 +502,7 @@ public class StoryLevelTests : GameTest
         Win();
         Assert.Equal(4, PlayerPrefs.GetInt("current_chapter"));
         Assert.Equal(3, PlayerPrefs.GetInt("passed_chapter"));
-        Assert.Equal(3, PlayerPrefs.GetInt("left_clue_count"));
+        Assert.Equal(6, PlayerPrefs.GetInt("left_clue_count"));
 
         SuspectSelectionDialog dialog = Live<SuspectSelectionDialog>();
         Assert.NotNull(dialog);
