@@ -315,7 +315,7 @@ public class ChallengeController : BaseController
             return;
 		}
 
-        AppRewardAd.Hint.ShowAd();
+        GetCoinsDialog.WatchVideo();
     }
 
     public void OnTimeOut()
