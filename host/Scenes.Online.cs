@@ -26,7 +26,9 @@ public static partial class Scenes
             Set(main, "historyList", historyList);
             Set(userInfoBar, "postsList", postsList);
             Set(userInfoBar, "playedList", historyList);
+            // Review, shown to staff only, opens the review list.
             ((Button)Get(main, "reviewBtn")).gameObject.SetActive(false);
+            ((Button)Get(main, "reviewBtn")).onClick.AddListener(main.OnReviewClick);
         });
 
         SceneManager.RegisterScene("OnlineReview", new[] { typeof(OnlineReviewController) }, roots =>

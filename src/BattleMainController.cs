@@ -136,10 +136,16 @@ public class BattleMainController : BaseController
 
     public void GetUploadLevelsUsers()
     {
-        if (LoginHelper.isUploadUser)
+        ApiMatch apiMatch = new ApiMatch(gameObject);
+        apiMatch.OnSuccess = apiMatch.OnCacheRestore = data =>
         {
-            reviewBtn.gameObject.SetActive(true);
-        }
+            TestUserReturn(data);
+            if (LoginHelper.isUploadUser)
+            {
+                reviewBtn.gameObject.SetActive(true);
+            }
+        };
+        apiMatch.Request();
     }
 
     void TestUserReturn(string data)

@@ -43,6 +43,7 @@ public class ConnectionFailedDialog : Dialog<ConnectionFailedDialogContext>
         retryBtn.onClick.AddListener(() =>
         {
             Close();
+            isShowing = false;
             if (dialogContext.onCompleted != null)
             {
                 dialogContext.onCompleted();

@@ -61,7 +61,7 @@ public class DownloadManager
     {
         string extension = Path.GetExtension(url);
         byte[] bytes = Encoding.UTF8.GetBytes(url);
-        string encodedName = Convert.ToBase64String(bytes);
+        string encodedName = Convert.ToBase64String(bytes).Replace('/', '_');
         return Application.persistentDataPath + "/" + PREFIX + encodedName + extension;
     }
 

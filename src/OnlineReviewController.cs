@@ -30,7 +30,7 @@ public class OnlineReviewController : BaseController
 
 	protected override bool HandleBackEvent()
 	{
-		SceneNavigator.GoHome();
+		OnBackClicked();
 		return true;
 	}
 
@@ -88,9 +88,9 @@ public class OnlineReviewController : BaseController
 
 	public void GetUploadLevelsUsers()
 	{
-		if(LoginHelper.isUploadUser)
-		{
-		}
+		ApiMatch apiMatch = new ApiMatch(gameObject);
+		apiMatch.OnSuccess = apiMatch.OnCacheRestore = TestUserReturn;
+		apiMatch.Request();
 	}
 
 	void TestUserReturn(string data)

@@ -64,8 +64,8 @@ public class PhotoFeedCell : MonoBehaviour
     public void OnShareClick()
     {
         SoundManager.ClickSound();
-        Timer.Schedule(0.3f, () => { PlatformUtils.ShareLevel(SceneNavigator.feedModel.LevelID); }, this);
-        PlatformUtils.ReportEvent("online", "share_list", SceneNavigator.feedModel.LevelID);
+        Timer.Schedule(0.3f, () => { PlatformUtils.ShareLevel(feedModel.LevelID); }, this);
+        PlatformUtils.ReportEvent("online", "share_list", feedModel.LevelID);
     }
 
     public void OnLikeClick()

@@ -122,14 +122,14 @@ public class UserFav
     }
 
     /// <summary>
-    /// New ids go to the end, so a longer list returns its first num ids, the earliest kept, as a
+    /// New ids go to the end, so a longer list returns its last num ids, the newest kept, as a
     /// copy. Otherwise it returns the live list itself, which the caller then shares.
     /// </summary>
     public List<string> GetList(List<string> levelList, int num)
     {
         if(levelList != null && levelList.Count > 0 && levelList.Count > num)
         {
-            return levelList.GetRange(0, num);
+            return levelList.GetRange(levelList.Count - num, num);
         }
         return levelList;
     }

@@ -125,7 +125,7 @@ public class EditorTests : OnlineLevelTest
     {
         StartServer();
         GuestLogin();
-        // The staff list the game keeps; nothing in the game fills it from the server.
+        // The staff list the game keeps, as the server's user/match answer fills it.
         LoginHelper.UploadUserIDs.Add(LoginHelper.GetLoginUserInfo().Id);
         try
         {

@@ -260,12 +260,11 @@ public class OnlineTests : OnlineTest
     public void StaffOpenTheReviewListFromTheFeed(bool staff)
     {
         UserInfo user = LogIn();
-        if (staff)
-        {
-            LoginHelper.UploadUserIDs.Add(user.Id);
-        }
+        File.WriteAllText(Path.Combine(dataPath, "server", "staff.txt"), staff ? "7\n" + user.Id + "\n" : "7\n");
         string id = Upload("2");
         Load("BattleMain");
+        WaitFor(() => LoginHelper.UploadUserIDs.Count > 0);
+        FrameLoop.Run(0.1f);
         Assert.Equal(staff, Field<Button>(Main, "reviewBtn").gameObject.activeSelf);
         if (!staff)
         {
@@ -280,6 +279,37 @@ public class OnlineTests : OnlineTest
 
         Assert.Equal(id, review.feedModels[0].LevelID);
         Assert.True(OnlineGameManager.isReview);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void TheBackKeyLeavesReviewAsTheBackButtonDoes()
+    {
+        Load("BattleMain");
+        Main.OnReviewClick();
+        FrameLoop.Run(0.5f);
+        Assert.Equal("OnlineReview", Scene);
+
+        Input.PressKey(KeyCode.Escape);
+        FrameLoop.Run(1f);
+
+        Assert.Equal("Home", Scene);
+        Assert.False(OnlineGameManager.isReview);
+    }
+
+    // J54
+    [Fact]
+    public void AFeedCellSharesItsOwnLevel()
+    {
+        string id = Upload("1");
+        Load("BattleMain");
+        WaitFor(() => Loaded(List<PhotoLevelList>(), 1));
+        FrameLoop.Run(0.1f);
+
+        Cell(id).OnShareClick();
+        FrameLoop.Run(0.5f);
+
+        Assert.Contains("Log: Analytics.SE: online,share_list," + id, log);
         AssertNoErrors();
     }
 
@@ -338,13 +368,17 @@ public class OnlineTests : OnlineTest
 
     // J57
     [Fact]
-    public void WithTheServerDownTheChallengeOffersARetryThatWorksOnceItIsBack()
+    public void WithTheServerDownEachChallengeRetryFailsAgainUntilItIsBack()
     {
         Upload("1");
         Load("BattleMain");
         server.Stop();
         Main.OnChallengeClick();
         WaitFor(() => Live<ConnectionFailedDialog>() != null);
+        FrameLoop.Run(0.5f);
+        ConnectionFailedDialog first = Live<ConnectionFailedDialog>();
+        Field<Button>(first, "retryBtn").onClick.Invoke();
+        WaitFor(() => first == null && Live<ConnectionFailedDialog>() != null);
         FrameLoop.Run(0.5f);
 
         GameServer again = Restart();
@@ -393,7 +427,8 @@ public class OnlineTests : OnlineTest
     [Fact]
     public void ADownloadedFileIsKeptAndHandedBackWithoutDownloadingAgain()
     {
-        string url = CacheableUrl((string)Details(Upload("1"))["pictures"][0]);
+        // Five '?' hold an aligned "???", which is "Pz8/" in Base64, the name DownloadManager gives.
+        string url = (string)Details(Upload("1"))["pictures"][0] + "?v=?????";
         bool? first = null;
         new DownloadManager().DownloadFile(url, downloaded => first = downloaded);
         WaitFor(() => first != null);
@@ -415,7 +450,7 @@ public class OnlineTests : OnlineTest
             File.WriteAllText(old[i], "");
             File.SetLastWriteTimeUtc(old[i], System.DateTime.UtcNow.AddHours(i - 30));
         }
-        string url = CacheableUrl((string)Details(Upload("1"))["pictures"][0]);
+        string url = (string)Details(Upload("1"))["pictures"][0];
         bool? done = null;
         new DownloadManager().DownloadFile(url, downloaded => done = downloaded);
         WaitFor(() => done != null);
@@ -423,19 +458,6 @@ public class OnlineTests : OnlineTest
         Assert.False(File.Exists(old[0]));
         Assert.True(old.Skip(1).All(File.Exists));
         Assert.True(DownloadManager.IsFileExit(url));
-    }
-
-    // DownloadManager names its file after the URL's Base64, which must hold no '/'.
-    private static string CacheableUrl(string url)
-    {
-        for (int i = 0; ; i++)
-        {
-            string candidate = url + "?v=" + i;
-            if (!System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(candidate)).Contains('/'))
-            {
-                return candidate;
-            }
-        }
     }
 
     private GameServer Restart()

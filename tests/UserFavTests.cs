@@ -31,7 +31,7 @@ public class UserFavTests : GameTest
     }
 
     [Fact]
-    public void AtMost200IdsAreKeptAndTheOldestGoFirst()
+    public void AtMost200IdsAreKeptAndTheOldestGoFirstAndTheNewestShow()
     {
         for (int i = 1; i <= 201; i++)
         {
@@ -41,7 +41,7 @@ public class UserFavTests : GameTest
         UserFav fav = Restarted();
 
         Assert.Equal(200, fav.GetPlayHistory(300).Count);
-        Assert.Equal(Enumerable.Range(2, 20).Select(i => i.ToString()), fav.GetPlayHistory(20));
+        Assert.Equal(Enumerable.Range(182, 20).Select(i => i.ToString()), fav.GetPlayHistory(20));
     }
 
     [Fact]

@@ -128,7 +128,7 @@ public class GameServer
             case "counter/upload":
                 return Counter(FindLevel(q["id"]), q["type"]);
             case "user/match":
-                return Match(q["userId"]);
+                return Match();
             default:
                 throw new RequestError("unknown path", 404);
         }
@@ -281,15 +281,15 @@ public class GameServer
         return new JsonObject { ["likeCount"] = level.LikeCount, ["playCount"] = level.PlayCount };
     }
 
-    private JsonNode Match(string userId)
+    // The staff accounts' user ids, which the game reads as its upload users.
+    private JsonNode Match()
     {
-        List<UserRecord> others = store.Users.Where(u => u.Id != userId).ToList();
         var lists = new JsonArray();
-        foreach (UserRecord u in others.Take(10))
+        foreach (string id in store.StaffIds())
         {
-            lists.Add(new JsonObject { ["userId"] = u.Id, ["userNick"] = u.Nick, ["avatar"] = u.ProfileUrl });
+            lists.Add(id);
         }
-        return new JsonObject { ["total"] = others.Count, ["lists"] = lists };
+        return new JsonObject { ["total"] = lists.Count, ["lists"] = lists };
     }
 
     private JsonNode ListPage(List<LevelRecord> levels, int page, int sortType)

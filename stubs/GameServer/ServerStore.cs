@@ -81,6 +81,13 @@ internal class ServerStore
         return Levels.OrderByDescending(l => long.Parse(l.Id)).ToList();
     }
 
+    /// <summary>The staff accounts: user ids, one a line, in staff.txt, which whoever runs the server edits.</summary>
+    public List<string> StaffIds()
+    {
+        string path = Path.Combine(dataDir, "staff.txt");
+        return File.Exists(path) ? File.ReadAllLines(path).Select(l => l.Trim()).Where(l => l != "").ToList() : new List<string>();
+    }
+
     public string PictureDir(string levelId)
     {
         return Path.Combine(dataDir, "pics", levelId);
