@@ -444,7 +444,8 @@ public class OnlineTests : OnlineTest
     [Fact]
     public void ADownloadedFileIsKeptAndHandedBackWithoutDownloadingAgain()
     {
-        string url = SlashedUrl((string)Details(Upload("1"))["pictures"][0]);
+        // Five '?' hold an aligned "???", which is "Pz8/" in Base64, the name DownloadManager gives.
+        string url = (string)Details(Upload("1"))["pictures"][0] + "?v=?????";
         bool? first = null;
         new DownloadManager().DownloadFile(url, downloaded => first = downloaded);
         WaitFor(() => first != null);
@@ -474,19 +475,6 @@ public class OnlineTests : OnlineTest
         Assert.False(File.Exists(old[0]));
         Assert.True(old.Skip(1).All(File.Exists));
         Assert.True(DownloadManager.IsFileExit(url));
-    }
-
-    // A URL whose Base64, which DownloadManager names its file after, holds a '/'.
-    private static string SlashedUrl(string url)
-    {
-        for (int i = 0; ; i++)
-        {
-            string candidate = url + "?v=" + i;
-            if (System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(candidate)).Contains('/'))
-            {
-                return candidate;
-            }
-        }
     }
 
     private GameServer Restart()
