@@ -263,6 +263,10 @@ public class BaseGameController : BaseController
                 isHintOnGoing = false;
             }, hintButton.hintImage.sprite);
         }
+        else
+        {
+            isHintOnGoing = false;
+        }
 
     }
 
@@ -275,6 +279,11 @@ public class BaseGameController : BaseController
     {
         shouldPlayHintVideoOnEnd = true;
         GameObject.Instantiate(hintTipPrefab, canvas.transform);
+    }
+
+    void LateUpdate()
+    {
+        TimingForHintButtonAnim();
     }
 
     void TimingForHintButtonAnim()

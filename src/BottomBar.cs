@@ -78,7 +78,7 @@ public class BottomBar : MonoBehaviour
         isOver = false;
         countDownTimer = 1;
         isPause = false;
-        isShowMoreTime = true;
+        isShowMoreTime = false;
     }
 
     void Awake()

@@ -105,7 +105,7 @@ public class ChooseFeedBack : MonoBehaviour
         shareBtn.image.DOFade(0, fadeDuration);
         continueBtn.image.DOFade(0, fadeDuration).OnComplete(() =>
         {
-            continueBtn.gameObject.SetActive(false);
+            continueBtn.gameObject.SetActive(isShowing);
         });
         chooseOption.transform.SetParent(chooseParent.transform);
         chooseParent.gameObject.SetActive(true);

@@ -104,7 +104,7 @@ public class ChooseOption : MonoBehaviour
         optionBtn.enabled = false;
         DOTween.Sequence().Append(transform.DOScale(1.2f, scaleDuration))
         .Join(transform.DOMove(Vector2.up * 0.9f, moveDuration))
-        .Join(transform.DOScale(Vector2.one, moveDuration))
+        .Append(transform.DOScale(Vector3.one, moveDuration))
         .AppendCallback(() =>
         {
             Open();
@@ -120,7 +120,7 @@ public class ChooseOption : MonoBehaviour
         DOTween.Sequence().AppendCallback(() =>
         {
             Close();
-        }).AppendInterval(0.5f).Append(transform.DOScale(1.2f, scaleDuration)).Join(transform.DOMove(bornPos, moveDuration)).Join(transform.DOScale(Vector2.one, moveDuration));
+        }).AppendInterval(0.5f).Append(transform.DOScale(1.2f, scaleDuration)).Join(transform.DOMove(bornPos, moveDuration)).Append(transform.DOScale(Vector3.one, moveDuration));
     }
     #endregion
 

@@ -35,6 +35,7 @@ public class CorrectAnim : MonoBehaviour
     public void Play()
     {
         circleImg.fillAmount = 0;
+        timeCounter = 0;
         isStart = true;
     }
 

@@ -90,7 +90,7 @@ public class GameController : BaseController
 
         if (UserStrategy.IsChristmasPlayTestMode())
         {
-            if (chapterInfo.HideChapterInfo.id == 6 && level == 1)
+            if (chapterInfo.HideChapterInfo?.id == 6 && level == 1)
             {
                 gameArea.ShowGuide(1, null);
             }
@@ -225,7 +225,7 @@ public class GameController : BaseController
 
         if (UserStrategy.IsChristmasPlayTestMode())
         {
-            if (chapterInfo.HideChapterInfo.id == 6 && level == 1)
+            if (chapterInfo.HideChapterInfo?.id == 6 && level == 1)
             {
                 int order = matchCount + 1;
                 gameArea.ShowGuide(order, gameSession.Answers[answerOrder - 1]);
@@ -737,6 +737,10 @@ public class GameController : BaseController
             {
                 isHintOnGoing = false;
             });
+        }
+        else
+        {
+            isHintOnGoing = false;
         }
         LogHint(hintAnswerPosition, consumedCoins);
 

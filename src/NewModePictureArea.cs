@@ -224,7 +224,7 @@ public class NewModePictureArea : LevelArea, IPointerClickHandler {
     }
 
     public void OnPointerClick(PointerEventData eventData) {
-        if (isDragging && blocksClick) {
+        if (isDragging || blocksClick) {
             return;
         }
         if (isPinching || eventData.dragging) {

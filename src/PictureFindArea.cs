@@ -127,7 +127,7 @@ public class PictureFindArea : LevelArea, IPointerClickHandler {
     }
 
     public void OnPointerClick(PointerEventData eventData) {
-        if (isDragging && blocksClick) {
+        if (isDragging || blocksClick) {
             return;
         }
         if (isPinching || eventData.dragging) {

@@ -98,6 +98,8 @@ public class RateUsDialog : Dialog
             panelSequence.Join(rectButtons.DOAnchorPosY(rectButtons.anchoredPosition.y + 157.5f + 100f, 0.2f));
             anim = true;
         }
+        fivePanel.SetActive(number == 5);
+        fourPanel.SetActive(number != 5);
 
         for (int i = 0; i < number; i++)
         {

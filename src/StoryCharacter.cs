@@ -106,7 +106,7 @@ public class StoryCharacter : Storyboard
         base.Hide(onComplete);
         PlayOutAnim(() =>
         {
-            onComplete();
+            onComplete?.Invoke();
         });
     }
 

@@ -39,6 +39,7 @@ public class StoryDialog : MonoBehaviour
     {
         if (linesIndex < lines.Length)
         {
+            StopAllCoroutines();
             var line = lines[linesIndex];
 
             dialogTxt.text = line;

@@ -454,7 +454,7 @@ public class WinDialog : Dialog<WinDialogContext> {
 				dialogContext != null && dialogContext.IsFirstPass,
 				dialogContext?.Chapter ?? 1)) {
 				ChapterInfo nextChapter = LevelManager.Instance.GetChapter(chapterInfo.Id + 1);
-				if (nextChapter == null || nextChapter.HideChapterInfo.id != chapterInfo.HideChapterInfo.id) {
+				if (chapterInfo.HideChapterInfo != null && (nextChapter == null || nextChapter.HideChapterInfo?.id != chapterInfo.HideChapterInfo.id)) {
 					DialogUtil.ShowDialogWithContext<NewModeReminderDialogContext>("NewModeReminderDialog", new NewModeReminderDialogContext(chapterInfo));
 					return true;
 				}

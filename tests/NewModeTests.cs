@@ -83,8 +83,9 @@ public class NewModeTests : GameTest
         FrameLoop.Run(1f);
         PauseDialog pause = Live<PauseDialog>();
         Assert.False(((Button)Field<object>(pause, "btnFeedback")).gameObject.activeSelf);
+        TapWindow(1);
         FrameLoop.Run(40f);
-        Assert.Equal(0, fails);
+        Assert.Equal(0, wins + fails);
 
         ((Button)Field<object>(pause, "btnContinue")).onClick.Invoke();
         FrameLoop.Run(25f);

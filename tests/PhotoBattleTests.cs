@@ -216,6 +216,32 @@ public class PhotoBattleTests : OnlineLevelTest
     }
 
     [Fact]
+    public void AHintAskedAsAChallengeLevelEndsLeavesHintsForTheNextLevel()
+    {
+        StartServer();
+        UploadLevel();
+        UploadLevel();
+        Load("Home");
+        Load("BattleMain");
+        Live<BattleMainController>().OnChallengeClick();
+        WaitForLevel(null);
+        PhotoBattleController controller = Live<PhotoBattleController>();
+        PhotoPictureArea first = UpPicture();
+        foreach (Vector2 d in Diffs)
+        {
+            TapPicture(first, d);
+        }
+        controller.OnHintClick();
+        FrameLoop.Run(5f);
+        Assert.NotSame(first, UpPicture());
+
+        controller.OnHintClick();
+        FrameLoop.Run(1f);
+        Assert.NotNull(Live<HintMagnifier>());
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void J54_TheShareTextCarriesTheLevelsLink()
     {
         StartServer();

@@ -533,6 +533,22 @@ public class StoryLevelTests : GameTest
     }
 
     [Fact]
+    public void AContinueTapWhileALineIsTypedShowsTheNextLineAlone()
+    {
+        StorySnippets prefab = Resources.Load<StorySnippets>("Prefabs/Story2/Story2_C003");
+        StoryCharacter speaker = SceneContent.Blank<StoryCharacter>(prefab.transform, "speaker");
+        speaker.storyDialog.lines = new[] { new string('a', 90), "Yes." };
+        prefab.storyboards = new Storyboard[] { speaker };
+        Play(3, 1);
+        StorySnippets story = Live<StorySnippets>();
+        Assert.StartsWith("a", Live<StoryDialog>().dialogTxt.text);
+
+        story.OnContinueClick();
+        FrameLoop.Run(4f);
+        Assert.Equal("Yes.", Live<StoryDialog>().dialogTxt.text);
+    }
+
+    [Fact]
     public void ChapterThreeEndsWithTheSuspectChoiceAndThenTheWinDialog()
     {
         Play(3, 2);
@@ -569,6 +585,11 @@ public class StoryLevelTests : GameTest
         Assert.True(CPlayerPrefs.GetBool("is_rate_us", false));
         Assert.False(UserStrategy.ShouldShowRateusDialog());
 
+        rateUs.stars[4].onClick.Invoke();
+        Assert.True(rateUs.fivePanel.activeSelf);
+        rateUs.stars[3].onClick.Invoke();
+        Assert.True(rateUs.fourPanel.activeSelf);
+        Assert.False(rateUs.fivePanel.activeSelf);
         rateUs.stars[4].onClick.Invoke();
         rateUs.RateUsFiveStar();
         FrameLoop.Run(1f);
