@@ -198,10 +198,7 @@ public abstract class BasePhotoList : MonoBehaviour, IBeginDragHandler, IEndDrag
         scrollContent.gameObject.SetActive(true);
 
         var modelCount = feedModels.Count;
-        if (modelCount == 0)
-        {
-            nullHint.gameObject.SetActive(true);
-        }
+        nullHint.gameObject.SetActive(modelCount == 0);
 
         var containerCount = cellContainers.Count;
         for (int j = 0; j < modelCount - containerCount; ++j)
@@ -241,6 +238,10 @@ public abstract class BasePhotoList : MonoBehaviour, IBeginDragHandler, IEndDrag
         loadedPage = 0;
         totalPages = 0;
 
+        for (var i = minCellIndex; i < maxCellIndex; ++i)
+        {
+            RecycleCell(i);
+        }
         minCellIndex = 0;
         maxCellIndex = 0;
         OnRefresh();
@@ -333,7 +334,7 @@ public abstract class BasePhotoList : MonoBehaviour, IBeginDragHandler, IEndDrag
             RecycleCell(i);
         }
 
-        for (var i = maxCellIndex; (i >= this.minCellIndex) && (i < this.maxCellIndex); ++i)
+        for (var i = Mathf.Max(maxCellIndex, this.minCellIndex); i < this.maxCellIndex; ++i)
         {
             RecycleCell(i);
         }

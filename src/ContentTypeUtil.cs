@@ -23,6 +23,7 @@ public class ContentTypeUtil {
 		// Extension includes the dot, so ".PNG" splits into "" and "PNG"; the second part is
 		// lowercased to "png", which gives "image/png".
 		string extension = fileNameSplit[1];
-		return MimeTypes[extension.ToLower()];
+		string contentType;
+		return MimeTypes.TryGetValue(extension.ToLower(), out contentType) ? contentType : string.Empty;
 	}
 }

@@ -50,10 +50,15 @@ public class DownloadManager
 
     public void OnDownloadCompleted(object sender, AsyncCompletedEventArgs e)
     {
+        (sender as WebClient)?.Dispose();
         if (e == null || e.Error == null)
         {
             File.Move(localFile + TMP, localFile);
             NotifyCompleted(true);
+        }
+        else
+        {
+            File.Delete(localFile + TMP);
         }
     }
 

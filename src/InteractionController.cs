@@ -63,7 +63,7 @@ public class InteractionController : MonoBehaviour
 
 		canvas.overrideSorting = true;
 
-		canvas.sortingLayerID = LayerMask.NameToLayer ("Dialog");
+		canvas.sortingLayerName = "Dialog";
 
 		canvas.sortingOrder = 1;
     }

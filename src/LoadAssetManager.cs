@@ -57,11 +57,6 @@ public class LoadAssetManager : Singleton<LoadAssetManager>
         {
             Texture2D texture2D = DownloadHandlerTexture.GetContent(uwr);
 
-            if (onCompleted != null)
-            {
-                onCompleted();
-            }
-
             config.Textures[index % config.Textures.Length] = texture2D;
 
             if (!picAssetDictionary.ContainsKey(url))
@@ -69,7 +64,13 @@ public class LoadAssetManager : Singleton<LoadAssetManager>
                 picAssetDictionary.Add(url, texture2D);
             }
 
+            if (onCompleted != null)
+            {
+                onCompleted();
+            }
+
         }
+        uwr.Dispose();
     }
 
     public void LoadPicAsset(RawImage rawImage, string path, MonoBehaviour mono,Action<RawImage> callback = null)

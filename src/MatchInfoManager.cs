@@ -104,5 +104,6 @@ public class MatchInfoManager : Singleton<MatchInfoManager>
                 callback();
             }
         }
+        uwr.Dispose();
     }
 }

@@ -136,7 +136,7 @@ public class PicSelectDialog : Dialog<PicSelectDialogContext>
         Debug.Log("Permission result: " + permission);
     }
 
-    private void PickImage(int maxSize = 1)
+    private void PickImage(int maxSize = -1)
     {
         NativeGallery.Permission permission = NativeGallery.GetImageFromGallery((path) =>
         {

@@ -23,7 +23,7 @@ public class TouchCorrect : MonoBehaviour
     /// </summary>
     public void AniamtionEnd()
     {
-        Timer.Schedule(animator.GetCurrentAnimatorClipInfo(0).Length, () =>
+        Timer.Schedule(animator.GetCurrentAnimatorStateInfo(0).length, () =>
         {
             Destroy(animator);
             back.DOFade(0, 0.5f);

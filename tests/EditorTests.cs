@@ -10,11 +10,11 @@ using Xunit;
 public class EditorTests : OnlineLevelTest
 {
     /// <summary>Opens the editor from Home and takes the upper photo with the camera, the lower from the gallery.</summary>
-    private PhotoEditorGameArea PickTwoPhotos()
+    private PhotoEditorGameArea PickTwoPhotos(string galleryType = ".png")
     {
         foreach (string setting in new[] { "NATIVE_CAMERA_IMAGE", "NATIVE_GALLERY_IMAGE" })
         {
-            string file = Path.Combine(dataPath, setting.ToLowerInvariant() + ".png");
+            string file = Path.Combine(dataPath, setting.ToLowerInvariant() + (setting == "NATIVE_GALLERY_IMAGE" ? galleryType : ".png"));
             File.WriteAllBytes(file, Png);
             Environment.SetEnvironmentVariable(setting, file);
         }
@@ -74,11 +74,13 @@ public class EditorTests : OnlineLevelTest
         WaitFor(() => LoginHelper.IsLoggedIn());
     }
 
-    [Fact]
-    public void J58_MakeALevelFromTwoPhotosAndUploadIt()
+    [Theory]
+    [InlineData(".png")]
+    [InlineData(".gif")]
+    public void J58_MakeALevelFromTwoPhotosAndUploadIt(string galleryType)
     {
         StartServer();
-        PhotoEditorGameArea area = PickTwoPhotos();
+        PhotoEditorGameArea area = PickTwoPhotos(galleryType);
         foreach (Vector2 d in Diffs)
         {
             Mark(area, d);
@@ -163,6 +165,17 @@ public class EditorTests : OnlineLevelTest
         Assert.Equal(5, Field<AnswerBuild>(area, "downAnswerBuild").answers.Count);
         Assert.NotNull(Live<UpperLimitDialog>());
         AssertNoErrors();
+    }
+
+    [Fact]
+    public void AMarksMenuShowsOnTheDialogsSortingLayer()
+    {
+        PhotoEditorGameArea area = PickTwoPhotos();
+        Mark(area, Diffs[0]);
+        Field<AnswerBuild>(area, "upAnswerBuild").answers[0].rect.GetComponent<AnswerEditor>().OnPointerDown(null);
+        FrameLoop.Run(0.5f);
+
+        Assert.Equal("Dialog", Live<InteractionController>().GetComponent<Canvas>().sortingLayerName);
     }
 
     [Fact]

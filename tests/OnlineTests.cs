@@ -184,6 +184,27 @@ public class OnlineTests : OnlineTest
     }
 
     [Fact]
+    public void PullToRefreshFillsAFeedThatWasEmptyAndReusesItsCells()
+    {
+        Load("BattleMain");
+        PhotoLevelList feed = List<PhotoLevelList>();
+        GameObject hint = Field<GameObject>(feed, "nullHint");
+        WaitFor(() => !feed.loading.gameObject.activeSelf && hint.activeSelf);
+
+        Upload("1");
+        for (int pull = 0; pull < 2; pull++)
+        {
+            feed.scrollRect.content.anchoredPosition = new Vector2(0, -300);
+            feed.OnEndDrag(null);
+            WaitFor(() => feed.scrollRect.enabled && Loaded(feed, 1));
+            FrameLoop.Run(0.1f);
+        }
+
+        Assert.False(hint.activeSelf);
+        Assert.Single(Resources.FindObjectsOfTypeAll<PhotoFeedCell>(), c => c != feed.cellPrefab);
+    }
+
+    [Fact]
     public void AKeptFeedOlderThan15MinutesIsAskedForAgain()
     {
         Upload("1");
@@ -456,6 +477,17 @@ public class OnlineTests : OnlineTest
         bool? second = null;
         new DownloadManager().DownloadFile(url, downloaded => second = downloaded);
         Assert.False(second);
+    }
+
+    [Fact]
+    public void AFailedDownloadLeavesNoPartOfItsFileBehind()
+    {
+        string url = (string)Details(Upload("1"))["pictures"][0];
+        server.Stop();
+        new DownloadManager().DownloadFile(url, downloaded => { });
+
+        WaitFor(() => !File.Exists(DownloadManager.GetLocalFile(url) + DownloadManager.TMP));
+        Assert.False(DownloadManager.IsFileExit(url));
     }
 
     [Fact]

@@ -231,6 +231,20 @@ public class PhotoBattleTests : OnlineLevelTest
     }
 
     [Fact]
+    public void ALevelsLoadingEndsWithBothPicturesInPlace()
+    {
+        StartServer();
+        string id = UploadLevel();
+        Load("Home");
+        Texture[] pictures = null;
+
+        SceneNavigator.GotoPhotoBattle(id, Live<HomeController>(), () => pictures = OnlineGameManager.Instance.GetLevelResConfig().Textures.ToArray());
+        WaitFor(() => pictures != null);
+
+        Assert.All(pictures, Assert.NotNull);
+    }
+
+    [Fact]
     public void J55_ALinkOpensItsLevel()
     {
         StartServer();
