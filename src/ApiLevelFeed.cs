@@ -24,11 +24,12 @@ public class ApiLevelFeed : BaseAPI {
 			.Param("type", type)
 			.Param("page", page)
 			.Method(HttpMethod.Get);
-		// Only type 1 sends sortType and keeps the cache on; other types switch IsSaveCache off on
+		// Only type 1 sends sortType and switches IsSaveCache on; other types switch it off on
 		// this instance.
 		if (type == 1) {
 			// type = 1, new, sortType add no_save
 			httpClientBuilder.Param("sortType", sortType);
+			IsSaveCache = true;
 		} else {
 			IsSaveCache = false;
 		}

@@ -25,6 +25,10 @@ public class MatchTitleAnimation : MonoBehaviour {
         }
     }
 
+    private void OnEnable() {
+        if (titleInfo != null) StartCoroutine("Timer");
+    }
+
     private void OnDisable() {
         StopCoroutine("Timer");
     }

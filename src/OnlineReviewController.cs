@@ -55,6 +55,10 @@ public class OnlineReviewController : BaseController
         else
         {
         	uploadUserTypes.gameObject.SetActive(true);
+			foreach (Button button in uploadUserTypes.GetComponentsInChildren<Button>(true))
+			{
+				button.onClick.RemoveAllListeners();
+			}
         	uploadUserTypes.transform.Find("LifeButton").gameObject.GetComponent<Button>().onClick.AddListener(()=>
         	{
 				GoUploadByType(LoginHelper.UserLife);
