@@ -47,7 +47,7 @@ public class AddCoinsAnimation : MonoBehaviour
             }
         }
 
-        seq.OnKill(() => { WalletManager.Instance.AddCoins(coins); });
+        seq.OnKill(() => { WalletManager.Instance.AddCoins(coins); Destroy(gameObject); });
 
         seq.SetUpdate(true);
     }

@@ -47,7 +47,7 @@ public class AddHeartsAnimation : MonoBehaviour
             }
         }
 
-        seq.OnKill(() => { WalletManager.Instance.AddHearts(hearts); });
+        seq.OnKill(() => { WalletManager.Instance.AddHearts(hearts); Destroy(gameObject); });
 
         seq.SetUpdate(true);
     }

@@ -26,7 +26,10 @@ public class CountDownCenter : MonoBehaviour
 
         foreach (var key in countdownDic.Keys.ToList())
         {
-            var countdown = countdownDic[key];
+            if (!countdownDic.TryGetValue(key, out var countdown))
+            {
+                continue;
+            }
             countdown.NotifyObserver(() =>
             {
                 countdownDic.Remove(key);

@@ -23,7 +23,7 @@ public class DirectMoving : MonoBehaviour
         rect.anchoredPosition = new Vector2(rect.anchoredPosition.x - Time.deltaTime * speed, rect.anchoredPosition.y);
 
         //向左移动.
-        if (rect.anchoredPosition.x > 0)
+        if (rect.anchoredPosition.x < -verticalSize)
         {
             RepositionBackground();
         }
@@ -31,6 +31,6 @@ public class DirectMoving : MonoBehaviour
 
     void RepositionBackground()
     {
-        rect.anchoredPosition = new Vector2(rect.anchoredPosition.x - verticalSize, rect.anchoredPosition.y);
+        rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + verticalSize, rect.anchoredPosition.y);
     }
 }

@@ -76,7 +76,7 @@ public class EnergyDialog : Dialog
             {
                 buttonsGroup.gameObject.SetActive(true);
             }
-            else if (WalletManager.Instance.Hearts < 5)
+            else if (WalletManager.Instance.Hearts >= 5)
             {
                 buttonsGroup.gameObject.SetActive(false);
                 

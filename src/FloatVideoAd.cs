@@ -135,11 +135,15 @@ public class FloatVideoAd : MonoBehaviour
     private void OnDestroy() {
         videoPlayer.prepareCompleted -= OnVideoPrepared;
         videoPlayer.loopPointReached -= OnEndReached;
+        if (isLoadedVideoOnPlayer)
+        {
+            Destroy(videoPlayer.targetTexture);
+        }
     }
 
     private void OnDownloadCompleted(bool isDownload)
     {
-        isLocalFileDownloaded = true;
+        isLocalFileDownloaded = DownloadManager.IsFileExit(adContent.videoUrl);
         isDownloadCurrently = isDownload;
     }
 

@@ -197,7 +197,7 @@ public class HomeController : BaseController
     {
         playButton.gameObject.SetActive(visible);
         onlineButton.gameObject.SetActive(visible);
-        challengeButton.gameObject.SetActive(visible);
+        challengeButton.gameObject.SetActive(visible && isChallengeBtnVisible);
         settingsButton.gameObject.SetActive(visible);
         coinGroupButton.gameObject.SetActive(visible);
         energyGroupButton.gameObject.SetActive(visible);

@@ -59,6 +59,7 @@ public class InHouseAdDialog : Dialog<InHouseAdDialogContext> {
         yield return iad;
 
         largeImg.sprite = Sprite.Create(iad.texture, new Rect(0, 0, iad.texture.width, iad.texture.height), new Vector2(0, 0));
+        iad.Dispose();
     }
 
     public void OnPlayBtnClick()

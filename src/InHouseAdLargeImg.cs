@@ -45,7 +45,7 @@ public class InHouseAdLargeImg
 
     private void OnDownloadCompleted(bool isDownload)
     {
-        isLocalFileDownloaded = true;
+        isLocalFileDownloaded = DownloadManager.IsFileExit(adContent.imgUrl);
         isDownloadCurrently = isDownload;
     }
 

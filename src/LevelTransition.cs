@@ -65,7 +65,7 @@ public class LevelTransition : MonoBehaviour {
 	}
 	public void PlayGoneAnim(System.Action onComplete)
 	{
-		float cost = Time.realtimeSinceStartup - transitionStartTime;
+		float cost = MIN_TRANSITION_DURATION - (Time.realtimeSinceStartup - transitionStartTime);
 		float duration = 0.5f;
 		if (cost > 0) {
 			Timer.Schedule(cost, () =>

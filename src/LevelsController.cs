@@ -61,7 +61,7 @@ public class LevelsController : BaseController
 	{
 		chapterInfo = LevelManager.Instance.GetChapter(chapter);
 		titleText.text = chapterInfo.Title;
-		LoadContainer( chapterInfo.LevelList.Length);
+		LoadContainer( chapterInfo.LevelList.Length + (chapterInfo.NewModeLevelInfo != null ? 1 : 0));
 		LoadLevelCells();
 	}
 
@@ -81,7 +81,7 @@ public class LevelsController : BaseController
 	void LoadContainer(int count)
 	{
 		int num =count%3>0 ? 1: 0;
-		for (int i = 0; i <(LevelManager.Instance.ChapterCount)/3+num; i ++)
+		for (int i = 0; i <count/3+num; i ++)
 		{
 			Transform container = Instantiate<Transform> (cellContainer, contentTransform);
 		}

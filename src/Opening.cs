@@ -135,9 +135,9 @@ public class Opening : MonoBehaviour
             .Append(gameObject.DoGroupFade(0, .8f))
             .OnComplete(() =>
             {
+                Destroy(gameObject);
                 if (onComplete != null)
                 {
-                    Destroy(gameObject);
                     onComplete();
                 }
             });

@@ -63,6 +63,16 @@ public class CoreTests : GameTest
     }
 
     [Fact]
+    public void LivesDialogOffersTheRefillWhileSomeHeartsAreLeft()
+    {
+        LoadHome();
+        SpendHearts(2);
+
+        EnergyDialog dialog = OpenLivesDialog();
+        Assert.True(dialog.buttonsGroup.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void LivesDialogOpensTheShopWhenCoinsFallShortOfTheRefill()
     {
         CPlayerPrefs.SetBool("lives_fill_up_first_time", false);
@@ -198,7 +208,7 @@ public class CoreTests : GameTest
         Assert.Equal(2, PlayerPrefs.GetInt("current_lvl"));
         Assert.Equal("Game", Scene);
         Assert.NotNull(Live<LevelTransition>());
-        FrameLoop.Run(2f);
+        FrameLoop.Run(1.3f);
         Assert.Null(Live<LevelTransition>());
     }
 
@@ -312,6 +322,9 @@ public class CoreTests : GameTest
         Assert.InRange(UserStrategy.GetInfiniteLifeEndTime() - TimeUtil.GetCurrentUnixTimeStamp(), 599, 600);
         Assert.True(WalletManager.Instance.IsHeartsInfinite());
         Assert.Equal(5, WalletManager.Instance.ConsumeHeart());
+
+        UserStrategy.AddInfiniteLifeEndTime();
+        Assert.True(UserStrategy.IsInfiniteLifeTime());
     }
 
     [Theory]

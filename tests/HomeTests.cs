@@ -122,6 +122,7 @@ public class HomeTests : GameTest
         HomeController home = Live<HomeController>();
         Assert.True(Shown(home.playButton));
         Assert.False(Shown(home.challengeButton));
+        Assert.False(home.challengeButton.gameObject.activeSelf);
     }
 
     [Fact]
@@ -219,6 +220,24 @@ public class HomeTests : GameTest
         Assert.Equal(LevelManager.Instance.GetChapter(chapter).Title, Live<LevelsController>().titleText.text);
         Assert.All(cells, c => Assert.NotNull(c.transform.parent));
         AssertNoErrors();
+    }
+
+    [Theory]
+    [InlineData(7, false)]
+    [InlineData(3, true)]
+    public void LevelListHasARowForEachCellOfALongChapterAndItsHiddenLevel(int levels, bool hidden)
+    {
+        Load("Home");
+        ChapterInfo chapter = LevelManager.Instance.GetChapter(1);
+        chapter.LevelList = Enumerable.Range(1, 4).SelectMany(c => LevelManager.Instance.GetChapter(c).LevelList).Take(levels).ToArray();
+        chapter.NewModeLevelInfo = hidden ? LevelManager.Instance.GetNewModeLevelInfo(103) : null;
+
+        SceneNavigator.GotoLevelList(1);
+        FrameLoop.Run(1f);
+
+        LevelCell[] cells = LiveAll<LevelCell>();
+        Assert.Equal(levels + (hidden ? 1 : 0), cells.Length);
+        Assert.All(cells, c => Assert.NotNull(c.transform.parent));
     }
 
     [Fact]
