@@ -205,7 +205,7 @@ public class UserStrategy
 		if (time > infiniteLifeEndTime) {
 			infiniteLifeEndTime = time;
 		}
-		UnityEngine.PlayerPrefs.SetInt (PREF_KEY_INFINITE_LIFE_END_TIME, Math.Min (infiniteLifeEndTime + INFINITE_LIFE_TIME, time + INFINITE_LIFE_TIME));
+		UnityEngine.PlayerPrefs.SetInt (PREF_KEY_INFINITE_LIFE_END_TIME, infiniteLifeEndTime + INFINITE_LIFE_TIME);
 		UnityEngine.PlayerPrefs.Save ();
 
 		GameEvents.EnergyChangeEvent.Invoke (WalletManager.Instance.Hearts);

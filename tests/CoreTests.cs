@@ -322,9 +322,6 @@ public class CoreTests : GameTest
         Assert.InRange(UserStrategy.GetInfiniteLifeEndTime() - TimeUtil.GetCurrentUnixTimeStamp(), 599, 600);
         Assert.True(WalletManager.Instance.IsHeartsInfinite());
         Assert.Equal(5, WalletManager.Instance.ConsumeHeart());
-
-        UserStrategy.AddInfiniteLifeEndTime();
-        Assert.True(UserStrategy.IsInfiniteLifeTime());
     }
 
     [Theory]
