@@ -75,8 +75,7 @@ public static class CPlayerPrefs
 
     public static void SetChallengeNewChangeRead()
     {
-        var v_challenge = PlayerPrefs.GetInt("challenge_new_badge", 1);
-        PlayerPrefs.SetInt("challenge_new_badge", v_challenge + 1);
+        PlayerPrefs.SetInt("challenge_new_badge", CHALLENGE_VERSION);
         PlayerPrefs.Save();
     }
 

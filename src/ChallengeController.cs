@@ -176,6 +176,7 @@ public class ChallengeController : BaseController
         GameEvents.ClickMatchedEvent.RemoveListener(OnMatchedEvent);
         GameEvents.ClickWrongEvent.RemoveListener(OnWrongEvent);
         GameEvents.ChallengeTimeOutEvent.RemoveListener(OnTimeOut);
+        GameEvents.ChallengeTimeLeftEvent.RemoveListener(OnTimeLeft);
         GameEvents.ChallengeReviveEvent.RemoveListener(OnRevive);        
         GameEvents.GameAddTimeEvent.RemoveListener(OnAddTime);
     }

@@ -141,7 +141,6 @@ public class ChallengeInitItems : MonoBehaviour, IPointerClickHandler
         {
             var v = Instantiate<Image>(wrongMarkPrefab, transform);
             v.transform.position = clickPoint;
-            ShowResult();
             GameEvents.ChallengeFailEvent.Invoke();
         }
     }

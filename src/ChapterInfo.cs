@@ -138,7 +138,7 @@ public class ChapterInfo
         if (hideLevelId != 0 && newModeLevelInfos.ContainsKey(hideLevelId))
         {
             newModeLevelInfo = newModeLevelInfos[hideLevelId];
-            newModeLevelInfo.Order = tempLevelInfos.Length + 1;
+            newModeLevelInfo.Order = levelCount + 1;
         }
 
         return new ChapterInfo
@@ -149,6 +149,7 @@ public class ChapterInfo
             StoryId = storyId,
             LevelList = tempLevelInfos,
             LevelCount = levelCount,
+            NewModeLevelInfo = newModeLevelInfo,
             HideChapterInfo = Singleton<HideChapterManager>.Instance.GetHideChapter(hideChapterid)
         };
     }

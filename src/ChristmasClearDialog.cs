@@ -22,6 +22,7 @@ public class ChristmasClearDialog : Dialog
     [SerializeField]
     private Transform socks;
     private Canvas canvas;
+    private Sequence socksSequence;
 
     // ------------------------------ Method ------------------------------
 
@@ -57,6 +58,7 @@ public class ChristmasClearDialog : Dialog
     private void OnDestroy()
     {
         nextBtn.onClick.RemoveAllListeners();
+        socksSequence.Kill();
     }
 
     private void OnNextClick()
@@ -168,7 +170,7 @@ public class ChristmasClearDialog : Dialog
         {
             socks.transform.eulerAngles = Vector3.forward * 10;
 
-            DOTween.Sequence().Append(socks.transform.DORotate(Vector3.forward * -10, 1)).Append(socks.transform.DORotate(Vector3.forward * 10, 1)).SetLoops(-1);
+            socksSequence = DOTween.Sequence().Append(socks.transform.DORotate(Vector3.forward * -10, 1)).Append(socks.transform.DORotate(Vector3.forward * 10, 1)).SetLoops(-1);
         }
     }
 

@@ -31,9 +31,9 @@ public class ChristmasClue
 
     public static Sprite GetClueSprite(int clueId)
     {
-        // Uses CurrentLevel, which is the level's order inside the chapter and not its Id. For
-        // example, order 3 and clue 12 give level_003_clue_012.
-        string resId = string.Format("Christmas/Clues/level_{0:000}_clue_{1:000}", ChristmasLevelManager.Instance.CurrentLevel, clueId);
+        // Uses the current level's Id, as its prefab does. For example, level 3 and clue 12 give
+        // level_003_clue_012.
+        string resId = string.Format("Christmas/Clues/level_{0:000}_clue_{1:000}", ChristmasLevelManager.Instance.GetCurrentLevelInfo().Id, clueId);
         Sprite clue = Resources.Load<Sprite>(resId);
         return clue;
     }

@@ -192,8 +192,8 @@ public class ChristmasLevelManager
 
     public int GetPassedDisplayLevel()
     {
-        // Same rule applied to PassedLevel: chapter 2 with PassedLevel 5 gives 15.
-        return (CurrentChapter - 1) * 10 + PassedLevel;
+        // Same rule applied to the passed progress: PassedChapter 1 with PassedLevel 5 gives 15.
+        return PassedChapter * 10 + PassedLevel;
     }
     
     public string GetNextChapterTitle()

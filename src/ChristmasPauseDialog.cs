@@ -38,7 +38,9 @@ public class ChristmasPauseDialog : Dialog<ChristmasPauseDialogContext>
     private void Start()
     {
         btnSound.onClick.AddListener(ChangeSound);
+        btnMusic.onClick.AddListener(ChangeMusic);
         btnContinue.onClick.AddListener(ClickContinue);
+        btnHome.onClick.AddListener(GoHomeScene);
         btnLevelList.onClick.AddListener(GoLevelListScene);
         SetSoundAndMusicFirstTime();
     }
@@ -86,7 +88,6 @@ public class ChristmasPauseDialog : Dialog<ChristmasPauseDialogContext>
             CPlayerPrefs.SetBool("is_quiet_sound", true);
             CustomUtil.SetButtonImg(btnSound, btnSoundCloseSprite);//静音声音
         }
-        ChangeMusic();
     }
     private void ChangeMusic()
     {
@@ -129,7 +130,10 @@ public class ChristmasPauseDialog : Dialog<ChristmasPauseDialogContext>
     {
         base.Close(() =>
         {
-            GameEvents.GameResumeEvent.Invoke();
+            if (resumeTimer)
+            {
+                GameEvents.GameResumeEvent.Invoke();
+            }
         });
         Time.timeScale = 1;
     }
@@ -157,7 +161,9 @@ public class ChristmasPauseDialog : Dialog<ChristmasPauseDialogContext>
     private void OnDestroy()
     {
         btnSound.onClick.RemoveListener(ChangeSound);
+        btnMusic.onClick.RemoveListener(ChangeMusic);
         btnContinue.onClick.RemoveListener(ClickContinue);
+        btnHome.onClick.RemoveListener(GoHomeScene);
         btnLevelList.onClick.RemoveListener(GoLevelListScene);
     }
 }

@@ -26,6 +26,8 @@ public class GameFindMode : GameBaseMode
 
     bool first;
 
+    Sequence clockSequence;
+
     private void Start()
     {
         float baseWidth = (float)1080; // longer dim
@@ -40,6 +42,11 @@ public class GameFindMode : GameBaseMode
             float scale = destLong / destHeight * Screen.height / Screen.width;
             transform.localScale = Vector3.one * scale;
         }
+    }
+
+    private void OnDestroy()
+    {
+        clockSequence.Kill();
     }
 
     // Update is called once per frame
@@ -65,8 +72,8 @@ public class GameFindMode : GameBaseMode
                 }, this);
 
                 Timer.Schedule(1.12f, () => {
-                    Sequence sequence = DOTween.Sequence();
-                    sequence.Append(clock.rectTransform.DOAnchorPosY(732, 1.0f)).Append(clock.rectTransform.DOAnchorPosY(716, 1.5f)).AppendInterval(1f)
+                    clockSequence = DOTween.Sequence();
+                    clockSequence.Append(clock.rectTransform.DOAnchorPosY(732, 1.0f)).Append(clock.rectTransform.DOAnchorPosY(716, 1.5f)).AppendInterval(1f)
                         .SetLoops(-1);
                 }, this);
             }
@@ -82,6 +89,7 @@ public class GameFindMode : GameBaseMode
                 if (leftTime <= 0)
                 {
                     clock.gameObject.SetActive(false);
+                    clockSequence.Kill();
                     isCountingDown = false;
                     timeText.text = string.Empty;
                     topText.text = GameSession.RawLevel.LevelInfo.Question;
@@ -136,7 +144,7 @@ public class GameFindMode : GameBaseMode
                 break;
             }
         }
-        if(answer == null)
+        if(answer == null || pictureArea == null)
         {
             return null;
         }
@@ -146,13 +154,21 @@ public class GameFindMode : GameBaseMode
         return new NewModeAnswerPosition(pos, i);
     }
 
-    public void HideHint()
+    public override void HideHint()
     {
-        pictureArea.HideHintMagnifier();
+        if (pictureArea != null)
+        {
+            pictureArea.HideHintMagnifier();
+        }
     }
 
-    public void BlockClick(bool isBlock)
+    public override void BlockClick(bool isBlock)
     {
-        pictureArea.BlockClick(isBlock);
+        isCountingDown = !isBlock && leftTime > 0;
+        isClickBlocked = isBlock;
+        if (pictureArea != null)
+        {
+            pictureArea.BlockClick(isBlock);
+        }
     }
 }

@@ -26,6 +26,8 @@ public class GameMemoryMode : GameBaseMode
 
     bool first;
 
+    Sequence clockSequence;
+
     private void Start()
     {
         float baseWidth = (float)1080; // longer dim
@@ -47,6 +49,7 @@ public class GameMemoryMode : GameBaseMode
     private void OnDestroy()
     {
         GameEvents.ImageScaleEvent.RemoveListener(HandleImageScaleChange);
+        clockSequence.Kill();
     }
 
     // Update is called once per frame
@@ -98,8 +101,8 @@ public class GameMemoryMode : GameBaseMode
                 }, this);
 
                 Timer.Schedule(1.12f, () => {
-                    Sequence sequence = DOTween.Sequence();
-                    sequence.Append(clock.rectTransform.DOAnchorPosY(732, 1.0f)).Append(clock.rectTransform.DOAnchorPosY(716, 1.5f)).AppendInterval(1f)
+                    clockSequence = DOTween.Sequence();
+                    clockSequence.Append(clock.rectTransform.DOAnchorPosY(732, 1.0f)).Append(clock.rectTransform.DOAnchorPosY(716, 1.5f)).AppendInterval(1f)
                         .SetLoops(-1);
                 }, this);
             }
@@ -117,6 +120,7 @@ public class GameMemoryMode : GameBaseMode
                 {
                     GameEvents.GameFailEvent.Invoke();   
                     isCountingDown = false;
+                    clockSequence.Kill();
                 }
             }
         }
@@ -181,7 +185,7 @@ public class GameMemoryMode : GameBaseMode
     {
         if(isBeginFinish)
         {
-            isCountingDown = !isBlock;
+            isCountingDown = !isBlock && leftTime > 0;
         }
         isClickBlocked = isBlock;
         pictureArea.BlockClick(isBlock);

@@ -130,6 +130,7 @@ public class NewModeGameController : MonoBehaviour
 		{
 			var obj = GameObject.Instantiate(reduceTimerPrefab, canvas.transform) as GameObject;
 		}
+		wrongCount++;
 		Vibrate();
 	}
 
@@ -192,6 +193,7 @@ public class NewModeGameController : MonoBehaviour
     {
         warningBg.gameObject.SetActive(false);
         warningBySequence.Kill();
+        isShowWarning = false;
     }
 
     public void PlayWarningSound(int timeLeft)

@@ -137,6 +137,7 @@ public class SelectionModeOption : MonoBehaviour {
         if (IsBlocked) {
             return;
         }
+        GetComponentInParent<SelectionModeGameArea>().SetBlock(true);
         if (IsTheAnswer) {
             PlayCorrectAnim();
         } else {

@@ -56,7 +56,7 @@ public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
         int id = hideChapterId;
         if (id > 5)
         {
-            id = hideChapterId % 5;
+            id = (hideChapterId - 1) % 5 + 1;
         }
         string path = string.Format("HideChapter/oblong_{0:000}", id);
         var bg = Resources.Load<Sprite>(path);

@@ -35,6 +35,8 @@ public class ChallengeTests : GameTest
     public void ARightTapScoresAndAWrongTapEndsTheChallenge()
     {
         int retries = UserStrategy.retryCountForAd;
+        int timeOuts = 0;
+        GameEvents.ChallengeTimeOutEvent.AddListener(() => timeOuts++);
         StartChallenge(ChallengeType.Diminishing);
         ChallengeInitItems firstGrid = Live<ChallengeInitItems>();
 
@@ -53,6 +55,7 @@ public class ChallengeTests : GameTest
         Assert.False(dialog.rewardBtn.gameObject.activeSelf);
         Assert.True(dialog.reviveBtn.gameObject.activeSelf);
         Assert.Equal(retries + 1, UserStrategy.retryCountForAd);
+        Assert.Equal(1, timeOuts);
         AssertNoErrors();
     }
 

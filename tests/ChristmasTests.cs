@@ -57,6 +57,21 @@ public class ChristmasTests : GameTest
     }
 
     [Fact]
+    public void ALevelOfTheSecondChapterShowsItsOwnClues()
+    {
+        PlayerPrefs.SetInt("christmas_passed_chapter", 1);
+        PlayerPrefs.SetInt("christmas_current_chapter", 2);
+        Load("Home");
+        Load("ChristmasHome");
+
+        Live<ChristmasHomeController>().OnStartGameClicked();
+        FrameLoop.Run(1f);
+
+        Assert.Equal(3, ClueItems()[0].levelId);
+        Assert.Equal("level_003_clue_001", ClueItems()[0].clueImage.sprite.name);
+    }
+
+    [Fact]
     public void FindingEveryClueWinsTheLevel()
     {
         PlayHiddenChristmasLevel(0);
@@ -136,7 +151,7 @@ public class ChristmasTests : GameTest
     }
 
     [Fact]
-    public void TheSoundButtonTurnsSoundAndMusicOffAndOn()
+    public void TheSoundAndMusicButtonsTurnEachItsOwnOffAndOn()
     {
         PlayHiddenChristmasLevel(0);
         Live<ChristmasController>().OnPauseClicked();
@@ -145,25 +160,28 @@ public class ChristmasTests : GameTest
 
         Press(dialog, "btnSound");
         Assert.True(CPlayerPrefs.GetBool("is_quiet_sound", false));
-        Assert.True(CPlayerPrefs.GetBool("is_quiet_music", false));
+        Assert.False(CPlayerPrefs.GetBool("is_quiet_music", true));
 
+        Press(dialog, "btnMusic");
         Press(dialog, "btnSound");
         Assert.False(CPlayerPrefs.GetBool("is_quiet_sound", true));
-        Assert.False(CPlayerPrefs.GetBool("is_quiet_music", true));
+        Assert.True(CPlayerPrefs.GetBool("is_quiet_music", false));
     }
 
-    [Fact]
-    public void TheLevelListButtonLeavesForTheChapters()
+    [Theory]
+    [InlineData("btnLevelList", "Chapters")]
+    [InlineData("btnHome", "Home")]
+    public void TheLevelListAndHomeButtonsLeaveTheGame(string button, string scene)
     {
         PlayHiddenChristmasLevel(0);
         Live<ChristmasController>().OnPauseClicked();
         FrameLoop.Run(0.5f);
         AssertNoErrors();
 
-        Press(Live<ChristmasPauseDialog>(), "btnLevelList");
+        Press(Live<ChristmasPauseDialog>(), button);
         FrameLoop.Run(1f);
 
-        Assert.Equal("Chapters", SceneManager.GetActiveScene().name);
+        Assert.Equal(scene, SceneManager.GetActiveScene().name);
         Assert.Equal(1f, Time.timeScale);
     }
 

@@ -89,6 +89,18 @@ public class HiddenChapterTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("hide_chapter_current_order"));
     }
 
+    [Theory]
+    [InlineData("{\"levels\": [1, 2], \"hidden_level\": 101}", 3)]
+    [InlineData("{\"levels\": null, \"hidden_level\": 101}", 1)]
+    public void AChapterNamingAHiddenLevelKeepsItAfterItsLevels(string node, int order)
+    {
+        LevelManager levels = LevelManager.Instance;
+        ChapterInfo chapter = ChapterInfo.ParseChapterInfo(levels.levelInfos, SimpleJSON.JSON.Parse(node), 0, levels.newModeLevelInfos);
+
+        Assert.Equal(101, chapter.NewModeLevelInfo.Id);
+        Assert.Equal(order, chapter.NewModeLevelInfo.Order);
+    }
+
     [Fact]
     public void HiddenChapterProgressIsKeptPerChapter()
     {

@@ -100,7 +100,8 @@ public class NewModeTests : GameTest
         FindAllSpots,
         FindTimeRunsOut,
         SelectionRightOption,
-        SelectionWrongOption
+        SelectionWrongOption,
+        SelectionWrongThenRightOption
     }
 
     [Theory]
@@ -110,6 +111,7 @@ public class NewModeTests : GameTest
     [InlineData(Play.FindTimeRunsOut, false)]
     [InlineData(Play.SelectionRightOption, true)]
     [InlineData(Play.SelectionWrongOption, false)]
+    [InlineData(Play.SelectionWrongThenRightOption, false)]
     public void NewModeRulesDecideWinOrFail(Play play, bool won)
     {
         Load("Home");
@@ -144,12 +146,17 @@ public class NewModeTests : GameTest
                 break;
             case Play.SelectionRightOption:
             case Play.SelectionWrongOption:
+            case Play.SelectionWrongThenRightOption:
                 EnterPosterLevel();
                 SelectionModeGameArea selection = Live<SelectionModeGameArea>();
                 selection.options[1].OnClick();
                 Assert.Equal(0, wins + fails);
                 FrameLoop.Run(12f);
                 selection.options[play == Play.SelectionRightOption ? 1 : 0].OnClick();
+                if (play == Play.SelectionWrongThenRightOption)
+                {
+                    selection.options[1].OnClick();
+                }
                 break;
         }
         FrameLoop.Run(2f);
@@ -157,6 +164,24 @@ public class NewModeTests : GameTest
         Assert.Equal(won ? 1 : 0, wins);
         Assert.Equal(won ? 0 : 1, fails);
         AssertNoErrors();
+    }
+
+    [Theory]
+    [InlineData(0)] // memory
+    [InlineData(1)] // find
+    public void ATimedOutLevelFailsOnceThoughThePlayerPausesAfter(int progress)
+    {
+        Load("Home");
+        EnterModeChapter(progress);
+        FrameLoop.Run(40f);
+        Assert.Equal(1, fails);
+
+        Live<NewModeGameController>().OnPauseClick();
+        FrameLoop.Run(1f);
+        ((Button)Field<object>(Live<PauseDialog>(), "btnContinue")).onClick.Invoke();
+        FrameLoop.Run(3f);
+
+        Assert.Equal(1, fails);
     }
 
     private static NewModeResultDialog FailMemoryLevel()
