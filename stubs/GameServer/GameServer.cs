@@ -40,12 +40,16 @@ public class GameServer
         Task.Run(Loop);
     }
 
-    /// <summary>Finishes the requests under way, then closes; a request that comes meanwhile is cut off.</summary>
+    /// <summary>Finishes the requests under way, then closes once none has come for a moment; a request that comes meanwhile is refused.</summary>
     public void Stop()
     {
         HttpListener l = listener;
         listener = null;
-        SpinWait.SpinUntil(() => Volatile.Read(ref active) == 0, 5000);
+        do
+        {
+            SpinWait.SpinUntil(() => Volatile.Read(ref active) == 0, 5000);
+        }
+        while (SpinWait.SpinUntil(() => Volatile.Read(ref active) != 0, 200));
         l?.Close();
     }
 
@@ -57,6 +61,7 @@ public class GameServer
             while (true)
             {
                 HttpListenerContext context = await l.GetContextAsync();
+                Interlocked.Increment(ref active);
                 _ = Task.Run(() => Handle(context));
             }
         }
@@ -68,12 +73,11 @@ public class GameServer
     private void Handle(HttpListenerContext context)
     {
         HttpListenerResponse response = context.Response;
-        Interlocked.Increment(ref active);
         try
         {
             if (listener == null)
             {
-                response.Abort();
+                Send(response, 503, Envelope(1, "server stopping", null));
                 return;
             }
             HttpListenerRequest request = context.Request;
