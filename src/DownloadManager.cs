@@ -59,6 +59,7 @@ public class DownloadManager
         else
         {
             File.Delete(localFile + TMP);
+            NotifyCompleted(false);
         }
     }
 

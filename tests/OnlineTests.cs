@@ -484,9 +484,12 @@ public class OnlineTests : OnlineTest
     {
         string url = (string)Details(Upload("1"))["pictures"][0];
         server.Stop();
-        new DownloadManager().DownloadFile(url, downloaded => { });
+        bool? done = null;
+        new DownloadManager().DownloadFile(url, downloaded => done = downloaded);
 
-        WaitFor(() => !File.Exists(DownloadManager.GetLocalFile(url) + DownloadManager.TMP));
+        WaitFor(() => done != null);
+        Assert.False(done.Value);
+        Assert.False(File.Exists(DownloadManager.GetLocalFile(url) + DownloadManager.TMP));
         Assert.False(DownloadManager.IsFileExit(url));
     }
 
