@@ -26,7 +26,9 @@ public class MatchTitleAnimation : MonoBehaviour {
     }
 
     private void OnEnable() {
-        if (titleInfo != null) StartCoroutine("Timer");
+        if (titleInfo != null) {
+            StartCoroutine("Timer");
+        }
     }
 
     private void OnDisable() {
