@@ -66,7 +66,7 @@ public class AnswerBuild : MonoBehaviour, IPointerClickHandler
 
 	void BuildItem(Vector2 anchoredPosition)
 	{
-		var scene = Instantiate(correct, container);
+		var answerEditor = Instantiate(correct, container);
 
 		int id = 0;
 
@@ -76,11 +76,11 @@ public class AnswerBuild : MonoBehaviour, IPointerClickHandler
 		}
 		
 
-		scene.Init (id, container,
+		answerEditor.Init (id, container,
 		                           anchoredPosition
 		);
-		scene.SetImage (0f, Singleton<LoadAssetManager>.Instance.GetCorrectColor ());
-		answers.Add(new AnswerItem(){id= id, rect = scene.GetRectTransform()});
+		answerEditor.SetImage (0f, Singleton<LoadAssetManager>.Instance.GetCorrectColor ());
+		answers.Add(new AnswerItem(){id= id, rect = answerEditor.GetRectTransform()});
 		buildCout ++;
         PlatformUtils.ReportEvent("online", "set_diff", "add");
 	}
@@ -99,11 +99,11 @@ public class AnswerBuild : MonoBehaviour, IPointerClickHandler
 	{
 		idleList.Add (id);
 
-		var scene = answers.Find (p => p.id == id);
+		var answer = answers.Find (p => p.id == id);
 
-		Destroy (scene.rect.gameObject);
+		Destroy (answer.rect.gameObject);
 
-		answers.Remove (scene);
+		answers.Remove (answer);
 
 		buildCout--;
 
