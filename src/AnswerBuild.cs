@@ -112,15 +112,15 @@ public class AnswerBuild : MonoBehaviour, IPointerClickHandler
 
 	
 
-	bool GetAnswerId(out int v)
+	bool GetAnswerId(out int id)
 	{
 		if (idleList.Count > 0)
 		{
-			v = idleList.Min ();
-			idleList.Remove (v);
+			id = idleList.Min ();
+			idleList.Remove (id);
 			return true;
 		}
-		v = 0;
+		id = 0;
 		return false;
 	}
 }
