@@ -80,12 +80,12 @@ public class PhotoEditorController : BaseController
 		GameEvents.ImageCompressedEvent.Invoke(path);
 	}
 
-	void ShowSendBtn(Vector2 temp)
+	void ShowSendBtn(Vector2 anchoredPosition)
 	{
 		sendBtn.image.sprite = sendEnableSprite;
 	}
 
-	void RemoveAnswer(int i)
+	void RemoveAnswer(int id)
 	{
 
 		if (answerBuild.answers.Count <=0){
