@@ -154,12 +154,12 @@ public class TutorialPanel : MonoBehaviour
 
         target += new Vector3(1, -0.5f, 0);
 
-        var origSeq = DOTween.Sequence();
-        origSeq.AppendInterval(0.3f);
-        origSeq.Append(hand.transform.DOMove(target, 1.5f));
-        origSeq.Join(hand.transform.DOScale(Vector3.one, 0.4f));
+        var seq = DOTween.Sequence();
+        seq.AppendInterval(0.3f);
+        seq.Append(hand.transform.DOMove(target, 1.5f));
+        seq.Join(hand.transform.DOScale(Vector3.one, 0.4f));
 
-        origSeq.Play().SetLoops(-1);
+        seq.Play().SetLoops(-1);
     }
     /// <summary>
     /// 指引点击
@@ -177,13 +177,13 @@ public class TutorialPanel : MonoBehaviour
         // restoring the hand.
         halo.transform.localScale = Vector3.zero;
 
-        var origSeq = DOTween.Sequence();
-        origSeq.Append(hand.transform.DOScale(Vector3.one * 0.9f, 0.4f));
-        origSeq.Append(halo.transform.DOScale(Vector3.one * 1, 0.4f));
-        origSeq.Join(halo.DOFade(0, 0.4f));
-        origSeq.Join(hand.transform.DOScale(Vector3.one, 0.4f));
+        var seq = DOTween.Sequence();
+        seq.Append(hand.transform.DOScale(Vector3.one * 0.9f, 0.4f));
+        seq.Append(halo.transform.DOScale(Vector3.one * 1, 0.4f));
+        seq.Join(halo.DOFade(0, 0.4f));
+        seq.Join(hand.transform.DOScale(Vector3.one, 0.4f));
 
-        origSeq.Play().SetLoops(-1);
+        seq.Play().SetLoops(-1);
     }
 
     /// <summary>
