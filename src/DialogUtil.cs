@@ -34,8 +34,7 @@ public static class DialogUtil
         Dialog res = Resources.Load<Dialog>("Dialogs/" + dialogName);
         if (res != null)
         {
-            Dialog obj = (Dialog) Object.Instantiate(res);
-            return obj;
+            return Object.Instantiate(res);
         }
 
         return null;
