@@ -35,8 +35,7 @@ public class PlatformUtils {
     public static string GetTestUserGroup(string testId) {
         if (Application.platform == RuntimePlatform.Android) {
             if (null != analyticsHelperClass) {
-                var userGroup = analyticsHelperClass.CallStatic<string>("getTestUserGroup", new object[] {testId});
-                return userGroup;
+                return analyticsHelperClass.CallStatic<string>("getTestUserGroup", new object[] {testId});
             }
         }
 
