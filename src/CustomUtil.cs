@@ -41,14 +41,12 @@ public static class CustomUtil
 
     public static Vector3 MyVector3ToV3(this MyVector vector3)
     {
-        Vector3 value = new Vector3((float) vector3.x, (float) vector3.y, (float) vector3.z);
-        return value;
+        return new Vector3((float) vector3.x, (float) vector3.y, (float) vector3.z);
     }
 
     public static Quaternion MyQuaternionToV3(this MyQuaternion qua)
     {
-        Quaternion value = new Quaternion((float) qua.x, (float) qua.y, (float) qua.z, (float) qua.w);
-        return value;
+        return new Quaternion((float) qua.x, (float) qua.y, (float) qua.z, (float) qua.w);
     }
 
     public static List<Vector2> V3ToV2(this List<Vector3> vector3)
