@@ -44,7 +44,7 @@ public static class CustomUtil
         return new Vector3((float) vector3.x, (float) vector3.y, (float) vector3.z);
     }
 
-    public static Quaternion MyQuaternionToV3(this MyQuaternion qua)
+    public static Quaternion MyQuaternionToQuaternion(this MyQuaternion qua)
     {
         return new Quaternion((float) qua.x, (float) qua.y, (float) qua.z, (float) qua.w);
     }
@@ -156,11 +156,11 @@ public static class CustomUtil
 
     #region LIST
 
-    public static bool ContainsList<T>(this List<T> list, List<T> list_1)
+    public static bool ContainsList<T>(this List<T> list, List<T> other)
     {
-        for (int i = 0; i < list_1.Count; i++)
+        for (int i = 0; i < other.Count; i++)
         {
-            if (!list.Contains(list_1[i]))
+            if (!list.Contains(other[i]))
             {
                 return false;
             }
