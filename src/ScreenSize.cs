@@ -11,7 +11,6 @@ public class ScreenSize {
 	public static float GetHeight(CanvasScaler canvasScaler)
 	{
 		float referenceWidth = canvasScaler.referenceResolution.x;
-		float referenceHeight = canvasScaler.referenceResolution.y;
 		float scale = Screen.width / referenceWidth;
 		return Screen.height / scale;
 	}
