@@ -21,10 +21,10 @@ public class DontDestroyLoader : MonoBehaviour
             return;
         }
 
-        foreach (var item in prefabs)
+        foreach (var prefab in prefabs)
         {
-            var obj = Instantiate(item);
-            DontDestroyOnLoad(obj);
+            var instance = Instantiate(prefab);
+            DontDestroyOnLoad(instance);
         }
     }
 }
