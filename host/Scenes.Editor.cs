@@ -10,43 +10,43 @@ public static partial class Scenes
         SceneManager.RegisterScene("PhotoEditor", new[] { typeof(PhotoEditorController) }, roots =>
         {
             var controller = (PhotoEditorController)roots[0];
-            var area = EditorField<PhotoEditorGameArea>(controller, "photoEditorGameArea");
+            var area = Get<PhotoEditorGameArea>(controller, "photoEditorGameArea");
             // Each picture holds its marker layer, and each pick button sits in a holder that hides
             // once its picture is chosen.
             foreach (string side in new[] { "up", "down" })
             {
-                RawImage picture = EditorField<RawImage>(area, side + "PictureArea");
+                RawImage picture = Get<RawImage>(area, side + "PictureArea");
                 picture.rectTransform.sizeDelta = new Vector2(1000f, 700f);
-                AnswerBuild build = EditorField<AnswerBuild>(area, side + "AnswerBuild");
+                AnswerBuild build = Get<AnswerBuild>(area, side + "AnswerBuild");
                 build.transform.SetParent(picture.transform, false);
                 build.GetComponent<RectTransform>().sizeDelta = picture.rectTransform.sizeDelta;
-                EditorField<Button>(area, side + "ContainerButton").transform.SetParent(SceneContent.Blank<RectTransform>(area.transform, side + "Container"), false);
+                Get<Button>(area, side + "ContainerButton").transform.SetParent(SceneContent.Blank<RectTransform>(area.transform, side + "Container"), false);
             }
             // The marker layer the controller counts is the upper picture's.
-            EditorReplace(controller, "answerBuild", EditorField<AnswerBuild>(area, "upAnswerBuild"));
+            Repoint(controller, "answerBuild", Get<AnswerBuild>(area, "upAnswerBuild"));
         });
 
         SceneManager.RegisterScene("PhotoBattle", new[] { typeof(PhotoBattleController) }, roots =>
         {
             var controller = (PhotoBattleController)roots[0];
-            var area = EditorField<PhotoGameArea>(controller, "gameArea");
+            var area = Get<PhotoGameArea>(controller, "gameArea");
             // A new pair of pictures for the next level of a chain comes from a prefab, not from
             // the scene.
-            EditorReplace(area, "picAreaPrefab", Resources.Load<PhotoPictureArea>("Prefabs/PhotoPictureArea"));
+            Repoint(area, "picAreaPrefab", Resources.Load<PhotoPictureArea>("Prefabs/PhotoPictureArea"));
             // The timer bar shows a normal and a warning sprite.
-            Set(EditorField<BottomBar>(controller, "bottomBar"), "progressImgs", new[] { EditorBlankSprite(), EditorBlankSprite() });
+            Set(Get<BottomBar>(controller, "bottomBar"), "progressImgs", new[] { BlankSprite(), BlankSprite() });
             // The 3, 2, 1, GO countdown that starts the level.
             var countdown = SceneContent.Blank<LevelStartEffect>(controller.transform, "LevelStartEffect");
-            Set(countdown, "Texts", new[] { EditorBlankSprite(), EditorBlankSprite(), EditorBlankSprite(), EditorBlankSprite() });
+            Set(countdown, "Texts", new[] { BlankSprite(), BlankSprite(), BlankSprite(), BlankSprite() });
         });
     }
 
-    private static Sprite EditorBlankSprite()
+    private static Sprite BlankSprite()
     {
         return Sprite.Create(new Texture2D(2, 2), new Rect(0f, 0f, 2f, 2f), new Vector2(0.5f, 0.5f));
     }
 
-    private static T EditorField<T>(object target, string field) where T : class
+    private static T Get<T>(object target, string field) where T : class
     {
         for (System.Type t = target.GetType(); t != null; t = t.BaseType)
         {
@@ -60,9 +60,9 @@ public static partial class Scenes
     }
 
     /// <summary>Points a field at another object and drops the blank one it held.</summary>
-    private static void EditorReplace(object target, string field, Object value)
+    private static void Repoint(object target, string field, Object value)
     {
-        Object blank = EditorField<Object>(target, field);
+        Object blank = Get<Object>(target, field);
         Set(target, field, value);
         Object.DestroyImmediate(blank is Component c ? c.gameObject : blank);
     }

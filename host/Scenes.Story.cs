@@ -20,11 +20,11 @@ public static partial class Scenes
         // The bottom bar's timer has its normal and its warning look.
         SceneManager.RegisterScene("Game", new[] { typeof(GameController) }, roots =>
         {
-            Set(((GameController)roots[0]).bottomBar, "progressImgs", StorySprites("progress", 2));
+            Set(((GameController)roots[0]).bottomBar, "progressImgs", BlankSprites("progress", 2));
         });
         SceneManager.RegisterScene("HideGame", new[] { typeof(HideLevelGameController) }, roots =>
         {
-            Set(((GameController)roots[0]).bottomBar, "progressImgs", StorySprites("progress", 2));
+            Set(((GameController)roots[0]).bottomBar, "progressImgs", BlankSprites("progress", 2));
         });
 
         // A level prefab holds its picture and the differences on it: blank ones at fixed places.
@@ -51,7 +51,7 @@ public static partial class Scenes
         {
             RateUsDialog dialog = go.GetComponent<RateUsDialog>();
             dialog.stars = SceneContent.Blanks<Button>(dialog.rectStars, "star", 5);
-            dialog.sprites = StorySprites("star", 2);
+            dialog.sprites = BlankSprites("star", 2);
         });
 
         // The case file: a chapter's clue slots, and the looks of an empty slot while the case is
@@ -60,7 +60,7 @@ public static partial class Scenes
         {
             CaseInfoDialog dialog = go.GetComponent<CaseInfoDialog>();
             dialog.cluesImages = SceneContent.Blanks<Image>(dialog.panel.transform, "clue", 6);
-            dialog.clueEmptySprites = StorySprites("clue_empty", 2);
+            dialog.clueEmptySprites = BlankSprites("clue_empty", 2);
         });
 
         // Chapter 3's three suspect cards, each with its detail panel, hidden until a card is checked;
@@ -92,7 +92,7 @@ public static partial class Scenes
         });
     }
 
-    private static Sprite[] StorySprites(string name, int count)
+    private static Sprite[] BlankSprites(string name, int count)
     {
         var sprites = new Sprite[count];
         for (int i = 0; i < count; i++)
