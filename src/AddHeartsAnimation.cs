@@ -25,8 +25,7 @@ public class AddHeartsAnimation : MonoBehaviour
             var x = pos.x;
             var y = pos.y;
             var z = pos.z;
-            var a = x;
-            var posX = a + Random.Range(-0.6f, 0.6f);
+            var posX = x + Random.Range(-0.6f, 0.6f);
             heartAnimObj.transform.position = new Vector3(posX, y, z);
 
             var des = hearGroupImage.transform.position;
