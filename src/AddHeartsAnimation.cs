@@ -32,17 +32,17 @@ public class AddHeartsAnimation : MonoBehaviour
 
             var points = GetMovePath.GetDiamondMovePath(heartAnimObj.transform.position, des).ToArray();
 
-            var coinSeq = DOTween.Sequence();
-            coinSeq.Append(heartAnimObj.transform.DOScale(Vector3.one, 0.3f));
-            coinSeq.Join(heartAnimObj.transform.DOPath(points, 0.8f));
-            coinSeq.OnComplete(() => { Destroy(heartAnimObj); });
+            var heartSeq = DOTween.Sequence();
+            heartSeq.Append(heartAnimObj.transform.DOScale(Vector3.one, 0.3f));
+            heartSeq.Join(heartAnimObj.transform.DOPath(points, 0.8f));
+            heartSeq.OnComplete(() => { Destroy(heartAnimObj); });
             if (i == 0)
             {
-                seq.Join(coinSeq);
+                seq.Join(heartSeq);
             }
             else
             {
-                seq.Join(coinSeq.SetDelay(i * 0.05f));
+                seq.Join(heartSeq.SetDelay(i * 0.05f));
             }
         }
 
@@ -51,22 +51,22 @@ public class AddHeartsAnimation : MonoBehaviour
         seq.SetUpdate(true);
     }
 
-    public static void AddHearts(int hearts, Vector3 from, bool caclCoinNum = true)
+    public static void AddHearts(int hearts, Vector3 from, bool calcHeartNum = true)
     {
         var prefab = Resources.Load<AddHeartsAnimation>("Dialogs/AddHeartsAnimation");
         var dialog = Instantiate(prefab);
         dialog.GetComponent<Canvas>().worldCamera = Camera.main;
-        var numAnimCoins = caclCoinNum ? CalculateAnimHearts(hearts) : hearts;
-        dialog.PlayHeartsAnimation(hearts, from, numAnimCoins);
+        var numAnimHearts = calcHeartNum ? CalculateAnimHearts(hearts) : hearts;
+        dialog.PlayHeartsAnimation(hearts, from, numAnimHearts);
     }
 
-    public static void AddHearts(int hearts, Vector3 from, int coinMultiplier)
+    public static void AddHearts(int hearts, Vector3 from, int heartMultiplier)
     {
         var prefab = Resources.Load<AddHeartsAnimation>("Dialogs/AddHeartsAnimation");
         var dialog = Instantiate(prefab);
         dialog.GetComponent<Canvas>().worldCamera = Camera.main;
-        var numAnimCoins = CalculateAnimHearts(hearts) * coinMultiplier;
-        dialog.PlayHeartsAnimation(hearts, from, numAnimCoins);
+        var numAnimHearts = CalculateAnimHearts(hearts) * heartMultiplier;
+        dialog.PlayHeartsAnimation(hearts, from, numAnimHearts);
     }
 
     private static int CalculateAnimHearts(int hearts)
