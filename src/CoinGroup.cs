@@ -34,7 +34,7 @@ public class CoinGroup : MonoBehaviour
 
             var addValue = (int) (deltaTime / countDownTime * (WalletManager.Instance.Coins - displayCount));
             countDownTime -= deltaTime;
-            var display = (int) (displayCount + addValue);
+            var display = displayCount + addValue;
             if (countDownTime <= 0)
             {
                 display = WalletManager.Instance.Coins;
