@@ -76,7 +76,7 @@ public class EnergyDialog : Dialog
             {
                 buttonsGroup.gameObject.SetActive(true);
             }
-            else if (WalletManager.Instance.Hearts >= 5)
+            else if (WalletManager.Instance.Hearts >= WalletManager.MaxHearts)
             {
                 buttonsGroup.gameObject.SetActive(false);
                 
@@ -130,9 +130,9 @@ public class EnergyDialog : Dialog
 
     private void UpdateEnergyCount(int energy) {
         energyText.text = energy.ToString();
-        fillCountText.text = string.Format("+{0}", 5 - WalletManager.Instance.Hearts);
+        fillCountText.text = string.Format("+{0}", WalletManager.MaxHearts - WalletManager.Instance.Hearts);
         fillCostText.text = GetCurrentCost().ToString();
-        if (energy == 5) {
+        if (energy == WalletManager.MaxHearts) {
             tipText.text = "LIVES ARE FULL";
             coinButton.gameObject.SetActive(false);
             videoButton.gameObject.SetActive(false);
@@ -141,7 +141,7 @@ public class EnergyDialog : Dialog
     }
 
     private int GetCurrentCost() {
-        return 200 * ( 5 - WalletManager.Instance.Hearts);
+        return 200 * ( WalletManager.MaxHearts - WalletManager.Instance.Hearts);
     }
 
     private void OnVideoReward(AppEvent<string> evt)

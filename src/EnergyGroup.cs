@@ -69,7 +69,7 @@ public class EnergyGroup : MonoBehaviour
             infinteLiveBgImage.sprite = normalLives;
             infinteLiveImage.gameObject.SetActive(false);
             energyCount.text = WalletManager.Instance.Hearts.ToString();
-            if (WalletManager.Instance.Hearts >= 5)
+            if (WalletManager.Instance.Hearts >= WalletManager.MaxHearts)
             {
                 energyTime.text = "Full";
             }
