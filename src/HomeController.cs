@@ -36,7 +36,7 @@ public class HomeController : BaseController
         if (coinGroup != null) coinGroup.SetLogTag("Home_head_coins");
         if (UserStrategy.ShouldGiveDailyReward())
         {
-            RewardDialog.ShowReward(300);
+            RewardDialog.ShowReward(ConfigController.AdFreeUserRewardEveryDay);
             UserStrategy.RecordVIPRewardCoinssGotTime();
         }
         PlatformUtils.RequestNotificationOnLevelStart(LevelManager.Instance.GetDisplayLevel());
