@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class UserStrategy
 {
-	private const int CHALLENGE_UNLOCKED_LEVLES = 60;
+	private const int NO_INTERSTIAL_SECONDS_AFTER_VIDEO_AD = 60;
 	private static int launchCount;
 	private const string PREF_KEY_LAUNCH_COUNT = "us_launch_count";
 	private const string PREF_KEY_FIRST_LAUNCH_TIME = "us_first_launch_time";
@@ -70,7 +70,7 @@ public class UserStrategy
 		if (CPlayerPrefs.IsInNoAdsTime ()) {
 			return false;
 		}
-		if (TimeUtil.GetCurrentUnixTimeStamp () - CPlayerPrefs.GetInt (LAST_WATCH_VIDEO_AD_TIME, 0) < CHALLENGE_UNLOCKED_LEVLES) {
+		if (TimeUtil.GetCurrentUnixTimeStamp () - CPlayerPrefs.GetInt (LAST_WATCH_VIDEO_AD_TIME, 0) < NO_INTERSTIAL_SECONDS_AFTER_VIDEO_AD) {
 			return false;
 		}
 
