@@ -48,10 +48,9 @@ public class FloatVideoAd : MonoBehaviour
     {
         if (UserStrategy.IsShowFloatAd())
         {
-            var obj= Resources.Load<GameObject>("Prefabs/Ads/FloatVideoAd");
-            if(obj!=null){
-                GameObject  floatGameObject= Instantiate(obj, container.transform);
-                return floatGameObject;
+            var prefab= Resources.Load<GameObject>("Prefabs/Ads/FloatVideoAd");
+            if(prefab!=null){
+                return Instantiate(prefab, container.transform);
             }
         }
         return null;
