@@ -9,10 +9,10 @@ public class OpeningTelescope : MonoBehaviour
 
     public static void Show(GameObject prefab, Action onComplete)
     {
-        var obj = Instantiate(prefab) as GameObject;
-        if (obj)
+        var telescopeObject = Instantiate(prefab);
+        if (telescopeObject)
         {
-            var opening = obj.GetComponent<OpeningTelescope>();
+            var opening = telescopeObject.GetComponent<OpeningTelescope>();
             opening.PlayAnim(onComplete);
         }
     }
