@@ -57,27 +57,27 @@ public class VideoController
 		ads.Clear ();
 	}
 
-	private void Init(AppRewardAd obj){
-		obj.OnVideoLoaded = delegate() {
+	private void Init(AppRewardAd ad){
+		ad.OnVideoLoaded = delegate() {
 			EventDispatcher.DispatchEvent(
-				obj.EventLoaded);
+				ad.EventLoaded);
 		};
-		obj.OnVideoRewarded = delegate(){
-			EventDispatcher.DispatchEventWith<string>(obj.EventRewarded, string.Empty);
+		ad.OnVideoRewarded = delegate(){
+			EventDispatcher.DispatchEventWith<string>(ad.EventRewarded, string.Empty);
 			CPlayerPrefs.AddRewardTimes();
 		};
-		obj.OnVideoClosed = delegate(){
-			EventDispatcher.DispatchEvent(obj.EventClosed);
+		ad.OnVideoClosed = delegate(){
+			EventDispatcher.DispatchEvent(ad.EventClosed);
 		};
-		obj.OnVideoClicked = delegate(){
-			EventDispatcher.DispatchEvent(obj.EventClicked);
+		ad.OnVideoClicked = delegate(){
+			EventDispatcher.DispatchEvent(ad.EventClicked);
 		};
 	}
 
-	private void Destroy(AppRewardAd obj){
-		obj.OnVideoLoaded = null;
-		obj.OnVideoRewarded = null;
-		obj.OnVideoClosed = null;
-		obj.OnVideoClicked = null;
+	private void Destroy(AppRewardAd ad){
+		ad.OnVideoLoaded = null;
+		ad.OnVideoRewarded = null;
+		ad.OnVideoClosed = null;
+		ad.OnVideoClicked = null;
 	}
 }
