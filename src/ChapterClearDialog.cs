@@ -141,9 +141,9 @@ public class ChapterClearDialog : Dialog<ChapterClearDialogContent>
         }
     }
 
-    private void ShowExplosion(GameObject obj, Vector2 pos, int index)
+    private void ShowExplosion(GameObject trail, Vector2 pos, int index)
     {
-        Destroy(obj.gameObject);
+        Destroy(trail.gameObject);
         fireworks[index].transform.position = pos;
         fireworks[index].gameObject.SetActive(true);
     }
