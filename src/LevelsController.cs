@@ -80,8 +80,8 @@ public class LevelsController : BaseController
 
 	void LoadContainer(int count)
 	{
-		int num =count%3>0 ? 1: 0;
-		for (int i = 0; i <count/3+num; i ++)
+		int extRow =count%3>0 ? 1: 0;
+		for (int i = 0; i <count/3+extRow; i ++)
 		{
 			Transform container = Instantiate<Transform> (cellContainer, contentTransform);
 		}
