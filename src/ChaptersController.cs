@@ -70,9 +70,9 @@ public class ChaptersController : BaseController
 
             if (chapterInfo != null)
             {
-                var sp = MonoSingleton<StoryAssetsManager>.Instance.GetStoryCover(chapterInfo.StoryId);
+                var cover = MonoSingleton<StoryAssetsManager>.Instance.GetStoryCover(chapterInfo.StoryId);
 
-                cell.SetChapterInfo(chapterInfo, sp);
+                cell.SetChapterInfo(chapterInfo, cover);
             }
             if (chapter == LevelManager.Instance.CurrentChapter)
             {
