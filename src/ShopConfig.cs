@@ -20,10 +20,10 @@ public class ShopConfig
     private ShopConfig() { 
         var file = Resources.Load<TextAsset>("shop");
         var node = JSON.Parse(file.text);
-        var array = node["items"].AsArray;
-        var shopItems = new ShopItem[array.Count];
-        for (int i = 0; i < array.Count; ++i) {
-            shopItems[i] = ShopItem.Parse(array[i]);
+        var items = node["items"].AsArray;
+        var shopItems = new ShopItem[items.Count];
+        for (int i = 0; i < items.Count; ++i) {
+            shopItems[i] = ShopItem.Parse(items[i]);
         }
         this.ShopItems = shopItems;
     }
