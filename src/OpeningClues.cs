@@ -15,7 +15,7 @@ public class OpeningClues : MonoBehaviour
     private float initPosY;
 
     private float rotateSpeed = 900;
-    private float tmpAngle;
+    private float rotatedAngle;
     private int rotationState = -1;
     private float finalAngle = 360;
 
@@ -30,7 +30,7 @@ public class OpeningClues : MonoBehaviour
         if (anim == OpeningClueAnim.Rotate)
         {
             rectTransform.Rotate(0, 0, 120);
-            tmpAngle += 120;
+            rotatedAngle += 120;
         }
         Timer.Schedule(showDelay, PlayInAnim, this);
         GameEvents.OpeningOutEvent.AddListener(OnOpeningOut);
@@ -46,10 +46,10 @@ public class OpeningClues : MonoBehaviour
         {
             var toAdd = rotateSpeed * Time.deltaTime;
             rectTransform.Rotate(0, 0, toAdd);
-            tmpAngle += toAdd;
+            rotatedAngle += toAdd;
         }
 
-        if (tmpAngle >= finalAngle)
+        if (rotatedAngle >= finalAngle)
         {
             rotationState = 2;
         }
