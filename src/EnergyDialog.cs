@@ -208,11 +208,11 @@ public class EnergyDialog : Dialog
     {
         normalPanelBg.sizeDelta = new Vector2(normalPanelBg.sizeDelta.x, normalPanelBg.sizeDelta.y - deltaHeight);
         
-        var at = normalPanelBg.anchoredPosition;
-        normalPanelBg.anchoredPosition = new Vector2(at.x, at.y + deltaHeight / 2);
+        var bgPosition = normalPanelBg.anchoredPosition;
+        normalPanelBg.anchoredPosition = new Vector2(bgPosition.x, bgPosition.y + deltaHeight / 2);
         
-        var at2 = normalPanel.anchoredPosition;
-        normalPanel.anchoredPosition = new Vector2(at2.x, at2.y - deltaHeight / 2);
+        var panelPosition = normalPanel.anchoredPosition;
+        normalPanel.anchoredPosition = new Vector2(panelPosition.x, panelPosition.y - deltaHeight / 2);
     }
 
     public void OnCloseClicked () {
