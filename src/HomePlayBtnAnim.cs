@@ -20,8 +20,8 @@ public class HomePlayBtnAnim : MonoBehaviour {
             .SetLoops(-1);
 
         // 光效和进度条动画
-        Sequence seq1 = DOTween.Sequence();
-        seq1.Append(light.DOFade(1f, 0.3f))
+        Sequence lightSeq = DOTween.Sequence();
+        lightSeq.Append(light.DOFade(1f, 0.3f))
             .Join(lightRect.DOScale(1f, 0.3f))
             .Join(lightRect.DORotate(new Vector3(0, 0, 0), 0.3f))
             .Append(light.DOFade(0f, 0.2f))
