@@ -68,9 +68,9 @@ public static class CPlayerPrefs
 
     public static bool IsChallengeNewChange()
     {
-        var v_challenge = PlayerPrefs.GetInt("challenge_new_badge", 1);
+        var seenVersion = PlayerPrefs.GetInt("challenge_new_badge", 1);
 
-        return CHALLENGE_VERSION > v_challenge;
+        return CHALLENGE_VERSION > seenVersion;
     }
 
     public static void SetChallengeNewChangeRead()
