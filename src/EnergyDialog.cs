@@ -76,7 +76,7 @@ public class EnergyDialog : Dialog
             {
                 buttonsGroup.gameObject.SetActive(true);
             }
-            else if (WalletManager.Instance.Hearts >= 5)
+            else if (WalletManager.Instance.Hearts >= WalletManager.MaxHearts)
             {
                 buttonsGroup.gameObject.SetActive(false);
                 
@@ -130,9 +130,9 @@ public class EnergyDialog : Dialog
 
     private void UpdateEnergyCount(int energy) {
         energyText.text = energy.ToString();
-        fillCountText.text = string.Format("+{0}", 5 - WalletManager.Instance.Hearts);
+        fillCountText.text = string.Format("+{0}", WalletManager.MaxHearts - WalletManager.Instance.Hearts);
         fillCostText.text = GetCurrentCost().ToString();
-        if (energy == 5) {
+        if (energy == WalletManager.MaxHearts) {
             tipText.text = "LIVES ARE FULL";
             coinButton.gameObject.SetActive(false);
             videoButton.gameObject.SetActive(false);
@@ -141,7 +141,7 @@ public class EnergyDialog : Dialog
     }
 
     private int GetCurrentCost() {
-        return 200 * ( 5 - WalletManager.Instance.Hearts);
+        return 200 * ( WalletManager.MaxHearts - WalletManager.Instance.Hearts);
     }
 
     private void OnVideoReward(AppEvent<string> evt)
@@ -208,11 +208,11 @@ public class EnergyDialog : Dialog
     {
         normalPanelBg.sizeDelta = new Vector2(normalPanelBg.sizeDelta.x, normalPanelBg.sizeDelta.y - deltaHeight);
         
-        var at = normalPanelBg.anchoredPosition;
-        normalPanelBg.anchoredPosition = new Vector2(at.x, at.y + deltaHeight / 2);
+        var bgPosition = normalPanelBg.anchoredPosition;
+        normalPanelBg.anchoredPosition = new Vector2(bgPosition.x, bgPosition.y + deltaHeight / 2);
         
-        var at2 = normalPanel.anchoredPosition;
-        normalPanel.anchoredPosition = new Vector2(at2.x, at2.y - deltaHeight / 2);
+        var panelPosition = normalPanel.anchoredPosition;
+        normalPanel.anchoredPosition = new Vector2(panelPosition.x, panelPosition.y - deltaHeight / 2);
     }
 
     public void OnCloseClicked () {
