@@ -65,7 +65,6 @@ public class Competitor {
     public string Avatar { get; set; }
 
     public static Competitor Parse(SimpleJSON.JSONNode node) {
-        Competitor c = new Competitor(node["ID"],node["Name"],node["Avatar"]);
-        return c;
+        return new Competitor(node["ID"],node["Name"],node["Avatar"]);
     }
 }
