@@ -40,8 +40,8 @@ public class AuthorInfo
     public static AuthorInfo Parse(JSONNode node)
     {
         int levelId = node["level"].AsInt;
-        string author = (string)node["author"];
-        string url = (string)node["url"];
+        string author = node["author"];
+        string url = node["url"];
         return new AuthorInfo() { LevelId = levelId, Author = author, Url = url };
     }
 }

@@ -102,6 +102,6 @@ public class PhotoGameArea : GameArea
 
     private void DestroyCorrect(List<GameObject> objs)
     {
-        objs.ForEach(p => { UnityEngine.GameObject.Destroy((UnityEngine.Object)p.gameObject); });
+        objs.ForEach(p => { UnityEngine.GameObject.Destroy(p.gameObject); });
     }
 }

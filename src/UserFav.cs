@@ -65,7 +65,7 @@ public class UserFav
                     JSONArray jsonArray = json.AsArray;
                     for (int i = 0; i < jsonArray.Count; i++)
                     {
-                        levelList.Add((string)jsonArray[i]);
+                        levelList.Add(jsonArray[i]);
                     }
                 }
             }
