@@ -87,10 +87,10 @@ public class UserLogin : MonoBehaviour
     public void OnSuccess(string data)
     {
         var json = JSONNode.Parse(data);
-        var data2 = json["data"];
-        userInfo.Id = data2["userId"];
-        userInfo.Picture = data2["profileUrl"];
-        userInfo.Name = data2["userNick"];
+        var userData = json["data"];
+        userInfo.Id = userData["userId"];
+        userInfo.Picture = userData["profileUrl"];
+        userInfo.Name = userData["userNick"];
         LoginHelper.SaveUserInfo(userInfo);
         LoadingDialog2.EndLoading(false);
 
