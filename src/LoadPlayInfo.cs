@@ -11,9 +11,9 @@ public class LoadPlayInfo
     private Action onFail;
     private MonoBehaviour mono;
     private string levelId;
-    public LoadPlayInfo(GameObject obj, MonoBehaviour mono)
+    public LoadPlayInfo(GameObject gameObject, MonoBehaviour mono)
     {
-        this.gameObject = obj;
+        this.gameObject = gameObject;
         this.mono = mono;
     }
 
