@@ -120,13 +120,13 @@ public class LoadingPhotoGame
         });
     }
 
-    private void OnFeedsSuccess(string success)
+    private void OnFeedsSuccess(string data)
     {
         ListModel listModel = OnlineGameManager.Instance.GetListData();
 
         listModel.enterIndex++;
         listModel.loadedPage++;
-        photoFeedModelList = ApiLevelFeed.ParseResponse(success);
+        photoFeedModelList = ApiLevelFeed.ParseResponse(data);
         List<PhotoFeedModel> feedModels = photoFeedModelList.PhotoFeedModels;
         OnlineGameManager.Instance.AddFeedModels(currentListType, feedModels);
 
