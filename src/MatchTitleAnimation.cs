@@ -8,20 +8,20 @@ public class MatchTitleAnimation : MonoBehaviour {
     private int index;
     private Text titleInfo;
     private string title;
-    private string[] arr;
+    private string[] dots;
     private string[] titleText;
 
     private void Start() {
         titleInfo = GetComponent<Text>();
         title = titleInfo.text;
-        arr = new string[4] {".","..","...",string.Empty };
+        dots = new string[4] {".","..","...",string.Empty };
         StartCoroutine("Timer");
     }
 
     IEnumerator Timer() {
         while (true) {
             yield return new WaitForSeconds(tiemr);
-            titleInfo.text = title + arr[(++index) % arr.Length];
+            titleInfo.text = title + dots[(++index) % dots.Length];
         }
     }
 
