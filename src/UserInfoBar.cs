@@ -26,11 +26,11 @@ public class UserInfoBar : MonoBehaviour {
 	[SerializeField] UserInfoTopBar userInfoTopBar;
 
 	/// <summary>
-	/// Target Y of the post button (tempPoxY1) and the history button (tempPoxY2); ChangeBtnSprite
+	/// Target Y of the post button (postBtnPosY) and the history button (historyBtnPosY); ChangeBtnSprite
 	/// swaps them after each animation so they keep tracking their own button.
 	/// </summary>
-	float tempPoxY1;
-	float tempPoxY2;
+	float postBtnPosY;
+	float historyBtnPosY;
 
 	/// <summary>
 	/// Starts as Post and changes only in ChangeBtnSprite, so the first InitPage(Post) leaves the
@@ -48,8 +48,8 @@ public class UserInfoBar : MonoBehaviour {
 
 	private void InitButtonSize()
 	{
-		tempPoxY1 = postBtn.image.rectTransform.anchoredPosition.y;
-		tempPoxY2 = historyBtn.image.rectTransform.anchoredPosition.y;
+		postBtnPosY = postBtn.image.rectTransform.anchoredPosition.y;
+		historyBtnPosY = historyBtn.image.rectTransform.anchoredPosition.y;
 	}
 
 	void OnPostedTabClick()
@@ -134,12 +134,12 @@ public class UserInfoBar : MonoBehaviour {
 		var rect1 = postBtn.image.rectTransform;
 		var rect2 = historyBtn.image.rectTransform;
 
-		rect1.DOAnchorPosY(tempPoxY2, 0.15f).SetEase(Ease.Flash);
-		rect2.DOAnchorPosY(tempPoxY1, 0.15f).SetEase(Ease.Flash);
+		rect1.DOAnchorPosY(historyBtnPosY, 0.15f).SetEase(Ease.Flash);
+		rect2.DOAnchorPosY(postBtnPosY, 0.15f).SetEase(Ease.Flash);
 
-		var tmpY = tempPoxY2;
-		tempPoxY2 = tempPoxY1;
-		tempPoxY1 = tmpY;
+		var tmpY = historyBtnPosY;
+		historyBtnPosY = postBtnPosY;
+		postBtnPosY = tmpY;
 	}
 
 	public void InitPage(ListType type)
