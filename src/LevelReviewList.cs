@@ -107,12 +107,12 @@ public class LevelReviewList : BasePhotoList
         TitleImageFollow();
     }
 
-    private IEnumerator PlayAnimation(float v)
+    private IEnumerator PlayAnimation(float interval)
     {
-        yield return new WaitForSeconds(v);
+        yield return new WaitForSeconds(interval);
         if (requestState == RequestState.Requesting)
         {
-            StartCoroutine(PlayAnimation(v));
+            StartCoroutine(PlayAnimation(interval));
         }
         else
         {
@@ -143,13 +143,13 @@ public class LevelReviewList : BasePhotoList
         }
     }
 
-    private void OnCompleted(string v)
+    private void OnCompleted(string data)
     {
         OnRefreshClick();
         scrollRect.enabled = true;
     }
 
-    private void OnError(string v)
+    private void OnError(string error)
     {
         Timer.Schedule(2, () =>
         {

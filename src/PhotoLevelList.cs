@@ -86,12 +86,12 @@ public class PhotoLevelList : BasePhotoList
         TitleImageFollow();
     }
 
-    private IEnumerator PlayAnimation(float v)
+    private IEnumerator PlayAnimation(float interval)
     {
-        yield return new WaitForSeconds(v);
+        yield return new WaitForSeconds(interval);
         if (requestState == RequestState.Requesting)
         {
-            StartCoroutine(PlayAnimation(v));
+            StartCoroutine(PlayAnimation(interval));
         }
         else
         {
@@ -122,13 +122,13 @@ public class PhotoLevelList : BasePhotoList
         }
     }
 
-    private void OnCompleted(string v)
+    private void OnCompleted(string data)
     {
         OnRefreshClick();
         scrollRect.enabled = true;
     }
 
-    private void OnError(string v)
+    private void OnError(string error)
     {
         Timer.Schedule(2, () =>
         {
