@@ -100,8 +100,8 @@ public class PhotoGameArea : GameArea
         ChallengeLevelAnimation.ShowAnimation(oldUpAreaRect, oldDownRect, upRect, downRect, callback);
     }
 
-    private void DestroyCorrect(List<GameObject> objs)
+    private void DestroyCorrect(List<GameObject> corrects)
     {
-        objs.ForEach(p => { UnityEngine.GameObject.Destroy(p.gameObject); });
+        corrects.ForEach(p => { UnityEngine.GameObject.Destroy(p.gameObject); });
     }
 }
