@@ -46,7 +46,7 @@ public class UserInfoBar : MonoBehaviour {
 		retryBtn.onClick.AddListener(OnRetryClick);
 	}
 
-	private void InitButtonSize()
+	private void InitButtonPositions()
 	{
 		postBtnPosY = postBtn.image.rectTransform.anchoredPosition.y;
 		historyBtnPosY = historyBtn.image.rectTransform.anchoredPosition.y;
@@ -144,7 +144,7 @@ public class UserInfoBar : MonoBehaviour {
 
 	public void InitPage(ListType type)
 	{
-		InitButtonSize();
+		InitButtonPositions();
 		switch (type)
 		{
 			case ListType.Post:
