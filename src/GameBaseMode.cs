@@ -8,7 +8,7 @@ public class GameBaseMode : MonoBehaviour
     {
         set
         {
-            if ((object)gameSession == (object)value)
+            if (gameSession == value)
             {
                 return;
             }
