@@ -88,7 +88,7 @@ public class BaseClue: MonoBehaviour, IMouseDownHandler
         {
             // The card is parented to gameContainer when it is set, and otherwise to the clue
             // itself.
-            GameObject go = Instantiate(correctPrefab, gameContainer ? gameContainer : this.transform) as GameObject;
+            GameObject go = Instantiate(correctPrefab, gameContainer ? gameContainer : this.transform);
             go.transform.position =  correctAnchor ? correctAnchor.position : this.transform.position;
             CorrectChristmas correct = go.GetComponent<CorrectChristmas>();
             if(correct)
