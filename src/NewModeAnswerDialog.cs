@@ -18,7 +18,7 @@ public class NewModeAnswerDialog : Dialog<NewModeAnswerDialogContext>
 
         if (dialogContext.AnswerPrefab != null)
         {
-            GameObject answerObject = (GameObject)GameObject.Instantiate(dialogContext.AnswerPrefab, answerContainer);
+            GameObject answerObject = GameObject.Instantiate(dialogContext.AnswerPrefab, answerContainer);
             if (answerObject != null)
                 answerController = answerObject.GetComponent<AnswerController>();
         }
