@@ -93,7 +93,7 @@ public class NewModeGameController : MonoBehaviour
 		//根据游戏关卡数据选择游戏模式
 		var prefab = gameModePrefabs.First(x => x.GameType == levelInfo.GameType).GamePrefab;
 
-		gameMode = GameObject.Instantiate(prefab, gameAreaTransform) as GameBaseMode;
+		gameMode = GameObject.Instantiate(prefab, gameAreaTransform);
 		gameMode.GameSession = gameSession;
 	}
 
@@ -128,7 +128,7 @@ public class NewModeGameController : MonoBehaviour
 
 		if (wrongCount < TIME_TOTAL/TIME_DECREASE_ON_WRONG)
 		{
-			var obj = GameObject.Instantiate(reduceTimerPrefab, canvas.transform) as GameObject;
+			GameObject.Instantiate(reduceTimerPrefab, canvas.transform);
 		}
 		wrongCount++;
 		Vibrate();
