@@ -74,7 +74,7 @@ public class NewModePictureArea : LevelArea, IPointerClickHandler {
     private Vector2 AdjustImageAnchorPosition(Vector2 targetPos, float targetScale, Vector2 pivot)
     {
         // 图片宽度，高度
-        Vector2 imageSize = (storyTransform as RectTransform).rect.size;
+        Vector2 imageSize = storyTransform.rect.size;
         // 缩放后图片宽度，高度
         Vector2 scaledImageSize = imageSize * targetScale;
         // 图片pivot在pivot锚点的偏移
