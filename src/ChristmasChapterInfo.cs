@@ -45,7 +45,6 @@ public class ChristmasChapterInfo
             }
         }
 
-        ChristmasChapterInfo info = new ChristmasChapterInfo() { Id = id, Title = title, Description = desc, StoryId = storyId, LevelList = levelInfoArray };
-        return info;
+        return new ChristmasChapterInfo() { Id = id, Title = title, Description = desc, StoryId = storyId, LevelList = levelInfoArray };
     }
 }

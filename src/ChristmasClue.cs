@@ -19,14 +19,13 @@ public class ChristmasClue
     public static ChristmasClue ParseClue(JSONNode node)
     {
         // Values convert implicitly from the SimpleJSON nodes; ResId and IsFound are not set here.
-        ChristmasClue clue = new ChristmasClue()
+        return new ChristmasClue()
         {
             Id = node["id"],
             Key = node["key"],
             Text = node["text"],
             Count = node["count"],
         };
-        return clue;
     }
 
     public static Sprite GetClueSprite(int clueId)
@@ -34,7 +33,6 @@ public class ChristmasClue
         // Uses the current level's Id, as its prefab does. For example, level 3 and clue 12 give
         // level_003_clue_012.
         string resId = string.Format("Christmas/Clues/level_{0:000}_clue_{1:000}", ChristmasLevelManager.Instance.GetCurrentLevelInfo().Id, clueId);
-        Sprite clue = Resources.Load<Sprite>(resId);
-        return clue;
+        return Resources.Load<Sprite>(resId);
     }
 }

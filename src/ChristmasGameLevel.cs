@@ -19,13 +19,12 @@ public class ChristmasGameLevel {
     /// </summary>
     public static ChristmasGameLevel LoadLevel(ChristmasChapterInfo chapterInfo, ChristmasLevelInfo levelInfo)
     {
-        ChristmasGameLevel level = new ChristmasGameLevel()
+        return new ChristmasGameLevel()
         {
             Id = levelInfo.Id,
             LevelOrder = levelInfo.Order,
             PicturePrefab = GetPictureAreaPrefab(levelInfo.Id)
         };
-        return level;
     }
 
     private static ChristmasGameArea GetPictureAreaPrefab(int levelId)

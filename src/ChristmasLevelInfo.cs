@@ -22,7 +22,6 @@ public class ChristmasLevelInfo {
             clues[i] = ChristmasClue.ParseClue(clueNode);
         }
 
-        ChristmasLevelInfo level = new ChristmasLevelInfo { Id = id, CluesCount = cluesArray.Count, Clues = clues };
-        return level;
+        return new ChristmasLevelInfo { Id = id, CluesCount = cluesArray.Count, Clues = clues };
     }
 }

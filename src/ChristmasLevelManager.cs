@@ -139,8 +139,7 @@ public class ChristmasLevelManager
 
     public ChristmasGameLevel GetLevel(ChristmasChapterInfo chapterInfo, ChristmasLevelInfo levelInfo)
     {
-        ChristmasGameLevel level = ChristmasGameLevel.LoadLevel(chapterInfo, levelInfo);
-        return level;
+        return ChristmasGameLevel.LoadLevel(chapterInfo, levelInfo);
     }
 
     public ChristmasGameSession CreateSession(ChristmasChapterInfo chapterInfo, ChristmasLevelInfo levelInfo)
