@@ -101,8 +101,7 @@ public class ChallengeAssetManager : Singleton<ChallengeAssetManager>
     Sprite[] GetOptionSprites()
     {
         key = Random.Range(0, 5);
-        Sprite[] options = Resources.LoadAll<Sprite>(string.Format("Challenge/Sprites/Option_{0}", key));
-        return options;
+        return Resources.LoadAll<Sprite>(string.Format("Challenge/Sprites/Option_{0}", key));
     }
 
     public Color GetBgColor()
