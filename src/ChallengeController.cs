@@ -142,7 +142,7 @@ public class ChallengeController : BaseController
         PreLoadAds();
 
         UserStrategy.retryCountForAd++;
-        hintCoinText.text = 300.ToString();
+        hintCoinText.text = UnlockHintDialog.HintCost.ToString();
         ScoreText.text = string.Format("SCORE: " + score);
     }
 
