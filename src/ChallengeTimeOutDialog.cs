@@ -36,7 +36,7 @@ public class ChallengeTimeOutDialog : Dialog<ChallengeTimeOutDialogContext>
     public override void Show()
     {
         base.Show();
-        if (WalletManager.Instance.Hearts < 5 && dialogContext.ChallengeScore.IsAchievedReward())
+        if (WalletManager.Instance.Hearts < WalletManager.MaxHearts && dialogContext.ChallengeScore.IsAchievedReward())
         {
             rewardBtn.gameObject.SetActive(true);
             rewardBtn.onClick.AddListener(OnRewardClick);
