@@ -115,7 +115,7 @@ public class HideChapterManager : Singleton<HideChapterManager>
                 case 1:
                     SceneNavigator.GotoHiddenLevel(hideLevelInfo.id, false);
                     break;
-                case 2:
+                case (int)HiddenLevelType.Poster:
                     var levelInfo = LevelManager.Instance.GetLevelInfo(hideLevelInfo.id);
                     SceneNavigator.GotoLevel(chapterInfo, levelInfo);
                     break;
@@ -164,7 +164,7 @@ public class HideChapterManager : Singleton<HideChapterManager>
             {
                 SetHideChapterProgress(0);
             }
-            if (hideChapterInfo.type == 2)
+            if (hideChapterInfo.type == (int)HiddenLevelType.Poster)
             {
                 SetChapterInfo();
             }
