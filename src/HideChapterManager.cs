@@ -210,8 +210,8 @@ public class HideChapterManager : Singleton<HideChapterManager>
     {
         //加载所有关卡
         var levelFile = Resources.Load<TextAsset>("hide_levels");
-        var levelnNode = JSONNode.Parse(levelFile.text);
-        var levels = levelnNode["levels"].AsArray;
+        var levelNode = JSONNode.Parse(levelFile.text);
+        var levels = levelNode["levels"].AsArray;
 
         for (int i = 0; i < levels.Count; i++)
         {
@@ -226,13 +226,13 @@ public class HideChapterManager : Singleton<HideChapterManager>
 
         //加载所有的章节
         var chapterFile = Resources.Load<TextAsset>("hide_chapters");
-        var chapterNone = JSONNode.Parse(chapterFile.text);
-        var chapters = chapterNone["chapters"].AsArray;
+        var chapterNode = JSONNode.Parse(chapterFile.text);
+        var chapters = chapterNode["chapters"].AsArray;
 
         for (int i = 0; i < chapters.Count; i++)
         {
-            var hideChapterDta = chapters[i];
-            var item = HideChapterInfo.Parse(hideChapterDta, LevelInfos);
+            var hideChapterData = chapters[i];
+            var item = HideChapterInfo.Parse(hideChapterData, LevelInfos);
             if (item != null)
             {
                 ChapterInfos[item.id] = item;
