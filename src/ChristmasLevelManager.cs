@@ -199,10 +199,10 @@ public class ChristmasLevelManager
     {
         // Returns the title of the current chapter. Win calls this after advancing CurrentChapter,
         // so it yields the next chapter's title there.
-        ChristmasChapterInfo ki = this.GetCurrentChapter();
-        if (ki != null)
+        ChristmasChapterInfo chapterInfo = this.GetCurrentChapter();
+        if (chapterInfo != null)
         {
-            return ki.Title;
+            return chapterInfo.Title;
         }
         return string.Empty;
     }
