@@ -65,9 +65,9 @@ public class ChallengeAssetManager : Singleton<ChallengeAssetManager>
     {
         for (int i = 0; i < challengeOpenList.Count; i++)
         {
-            Image image1 = challengeOpenList[i];
-            image1.transform.SetParent(Parent);
-            challengeCloseList.Add(image1);
+            Image image = challengeOpenList[i];
+            image.transform.SetParent(Parent);
+            challengeCloseList.Add(image);
         }
 
         challengeOpenList.Clear();
