@@ -320,8 +320,8 @@ public class NewModeGameController : MonoBehaviour
         UnityEngine.Object ending = Resources.Load(string.Format("Endings/End_{0:000}", levelInfo.Id));
         if (ending)
         {
-            GameObject obj = Instantiate(ending, canvas.transform) as GameObject;
-            var destroyable = obj.GetComponent<Destroyable>();
+            GameObject endingObj = Instantiate(ending, canvas.transform) as GameObject;
+            var destroyable = endingObj.GetComponent<Destroyable>();
             destroyable.SetOnComplete(() =>
             {
                 onComplete();
