@@ -139,8 +139,8 @@ public class ChallengeInitItems : MonoBehaviour, IPointerClickHandler
         }
         else if (result == MatchResult.Wrong)
         {
-            var v = Instantiate<Image>(wrongMarkPrefab, transform);
-            v.transform.position = clickPoint;
+            var wrongMark = Instantiate<Image>(wrongMarkPrefab, transform);
+            wrongMark.transform.position = clickPoint;
             GameEvents.ChallengeFailEvent.Invoke();
         }
     }
@@ -154,10 +154,10 @@ public class ChallengeInitItems : MonoBehaviour, IPointerClickHandler
         MatchResult result = MatchResult.Wrong;
         if (Vector2.Distance(position, answer.position) < 1.5f)
         {
-            var m = Instantiate<Image>(correctMarkPrefab, transform);
-            m.transform.position = answer.position;
+            var correctMark = Instantiate<Image>(correctMarkPrefab, transform);
+            correctMark.transform.position = answer.position;
             float scale = Mathf.Max(size.x, size.y * (1 - coverSize));
-            m.transform.localScale = Vector3.one * (scale / m.rectTransform.sizeDelta.x + 1 * scaleValue);
+            correctMark.transform.localScale = Vector3.one * (scale / correctMark.rectTransform.sizeDelta.x + 1 * scaleValue);
             result = MatchResult.Correct;
         }
         return result;
