@@ -65,9 +65,9 @@ public class ChallengeAssetManager : Singleton<ChallengeAssetManager>
     {
         for (int i = 0; i < challengeOpenList.Count; i++)
         {
-            Image image1 = challengeOpenList[i];
-            image1.transform.SetParent(Parent);
-            challengeCloseList.Add(image1);
+            Image image = challengeOpenList[i];
+            image.transform.SetParent(Parent);
+            challengeCloseList.Add(image);
         }
 
         challengeOpenList.Clear();
@@ -101,8 +101,7 @@ public class ChallengeAssetManager : Singleton<ChallengeAssetManager>
     Sprite[] GetOptionSprites()
     {
         key = Random.Range(0, 5);
-        Sprite[] options = Resources.LoadAll<Sprite>(string.Format("Challenge/Sprites/Option_{0}", key));
-        return options;
+        return Resources.LoadAll<Sprite>(string.Format("Challenge/Sprites/Option_{0}", key));
     }
 
     public Color GetBgColor()

@@ -139,8 +139,7 @@ public class ChristmasLevelManager
 
     public ChristmasGameLevel GetLevel(ChristmasChapterInfo chapterInfo, ChristmasLevelInfo levelInfo)
     {
-        ChristmasGameLevel level = ChristmasGameLevel.LoadLevel(chapterInfo, levelInfo);
-        return level;
+        return ChristmasGameLevel.LoadLevel(chapterInfo, levelInfo);
     }
 
     public ChristmasGameSession CreateSession(ChristmasChapterInfo chapterInfo, ChristmasLevelInfo levelInfo)
@@ -200,10 +199,10 @@ public class ChristmasLevelManager
     {
         // Returns the title of the current chapter. Win calls this after advancing CurrentChapter,
         // so it yields the next chapter's title there.
-        ChristmasChapterInfo ki = this.GetCurrentChapter();
-        if (ki != null)
+        ChristmasChapterInfo chapterInfo = this.GetCurrentChapter();
+        if (chapterInfo != null)
         {
-            return ki.Title;
+            return chapterInfo.Title;
         }
         return string.Empty;
     }

@@ -93,7 +93,7 @@ public class NewModeGameController : MonoBehaviour
 		//根据游戏关卡数据选择游戏模式
 		var prefab = gameModePrefabs.First(x => x.GameType == levelInfo.GameType).GamePrefab;
 
-		gameMode = GameObject.Instantiate(prefab, gameAreaTransform) as GameBaseMode;
+		gameMode = GameObject.Instantiate(prefab, gameAreaTransform);
 		gameMode.GameSession = gameSession;
 	}
 
@@ -128,7 +128,7 @@ public class NewModeGameController : MonoBehaviour
 
 		if (wrongCount < TIME_TOTAL/TIME_DECREASE_ON_WRONG)
 		{
-			var obj = GameObject.Instantiate(reduceTimerPrefab, canvas.transform) as GameObject;
+			GameObject.Instantiate(reduceTimerPrefab, canvas.transform);
 		}
 		wrongCount++;
 		Vibrate();
@@ -320,8 +320,8 @@ public class NewModeGameController : MonoBehaviour
         UnityEngine.Object ending = Resources.Load(string.Format("Endings/End_{0:000}", levelInfo.Id));
         if (ending)
         {
-            GameObject obj = Instantiate(ending, canvas.transform) as GameObject;
-            var destroyable = obj.GetComponent<Destroyable>();
+            GameObject endingObj = Instantiate(ending, canvas.transform) as GameObject;
+            var destroyable = endingObj.GetComponent<Destroyable>();
             destroyable.SetOnComplete(() =>
             {
                 onComplete();
