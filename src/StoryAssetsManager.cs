@@ -9,22 +9,19 @@ public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
     public PictureArea GetPictureAreaPrefab(int levelId)
     {
         string path = string.Format("Levels/Level_{0:000}", levelId);
-        var levelPic = Resources.Load<PictureArea>(path);
-        return levelPic;
+        return Resources.Load<PictureArea>(path);
     }
 
     public LevelArea GetNewModePictureAreaPrefab(int levelId)
     {
         string path = string.Format("NewModeLevels/Level_{0:000}", levelId);
-        var levelPic = Resources.Load<LevelArea>(path);
-        return levelPic;
+        return Resources.Load<LevelArea>(path);
     }
 
     public Texture2D GetLevelPicture(int levelId)
     {
         string path = string.Format("Pictures/Pic_{0:000}", levelId);
-        var levelPic = LoadTexture2D(path, false);
-        return levelPic;
+        return LoadTexture2D(path, false);
     }
 
     public Texture2D GetStoryCover(int storyId)
@@ -40,15 +37,13 @@ public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
     public Texture2D GetHideChapterStory(int hideChapterId)
     {
         string path = string.Format("HideChapter/story_{0:000}", hideChapterId);
-        var levelPic = LoadTexture2D(path);
-        return levelPic;
+        return LoadTexture2D(path);
     }
 
     public Texture2D GetHideChapterCover(int hideChapterId)
     {
         string path = string.Format("HideChapter/cover_{0:000}", hideChapterId);
-        var cover = LoadTexture2D(path);
-        return cover;
+        return LoadTexture2D(path);
     }
 
     public Sprite GetHideChapterBg(int hideChapterId)
@@ -59,22 +54,19 @@ public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
             id = (hideChapterId - 1) % 5 + 1;
         }
         string path = string.Format("HideChapter/oblong_{0:000}", id);
-        var bg = Resources.Load<Sprite>(path);
-        return bg;
+        return Resources.Load<Sprite>(path);
     }
 
     public Texture2D GetStoryClueCharacter(int storyId)
     {
         var path = string.Format("StoryUI/clue_{0:000}", storyId);
-        var image = LoadTexture2D(path);
-        return image;
+        return LoadTexture2D(path);
     }
 
     public Texture2D GetStoryFailCharacter(int storyId)
     {
         var path = string.Format("StoryUI/fail_{0:000}", storyId);
-        var image = LoadTexture2D(path);
-        return image;
+        return LoadTexture2D(path);
     }
 
     public Texture2D GetStoryWinCharacter(int storyId, bool isEndingLevel, bool isNewModeFinish = false)
@@ -92,8 +84,7 @@ public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
         {
             path = string.Format("Characters/Ending_{0:000}", storyId);
         }
-        var image = LoadTexture2D(path);
-        return image;
+        return LoadTexture2D(path);
     }
 
     Texture2D LoadTexture2D(string path, bool hasAlpha = true)
@@ -107,14 +98,12 @@ public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
     public GameObject GetAnswerPrefab(int levelId)
     {
         string path = string.Format("NewModeAnswers/Answer_{0:000}", levelId);
-        var prefab = Resources.Load<GameObject>(path);
-        return prefab;
+        return Resources.Load<GameObject>(path);
     }
 
     public Texture2D GetQuestionPicture(int levelId)
     {
         string path = string.Format("Pictures/{0:000}_question", levelId);
-        var texture = Resources.Load<Texture2D>(path);
-        return texture;
+        return Resources.Load<Texture2D>(path);
     }
 }
