@@ -380,8 +380,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
             diff.SetIsAnother((isDown == isOriginal));
         }
 
-        var pictureId = StoryAssetsManager.Instance.GetLevelPicture(levelId);
-        rawImage.texture = pictureId;
+        rawImage.texture = StoryAssetsManager.Instance.GetLevelPicture(levelId);
     }
 
     /// <summary>
