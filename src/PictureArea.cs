@@ -428,15 +428,15 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
         var pivot = new Vector2(.5f, .5f);
         SetPivot(rawImage.rectTransform, pivot);
         scale = 2;
-        Vector2 origianlPos = position * -scale;
-        origianlPos = AdjustImageAnchorPosition(origianlPos, scale, pivot);
+        Vector2 targetPos = position * -scale;
+        targetPos = AdjustImageAnchorPosition(targetPos, scale, pivot);
 
         var originalScale = rawImage.rectTransform.localScale;
         var originalAnchoredPosition = rawImage.rectTransform.anchoredPosition;
         rawImage.rectTransform.localScale = scale * Vector3.one;
         // The final scale and position are applied for a moment to read the point's world
         // position, then restored before the tweens start from the current view.
-        rawImage.rectTransform.anchoredPosition = origianlPos + position * scale;
+        rawImage.rectTransform.anchoredPosition = targetPos + position * scale;
         var finalTargetPosition = rawImage.rectTransform.position;
         rawImage.rectTransform.localScale = originalScale;
         rawImage.rectTransform.anchoredPosition = originalAnchoredPosition;
@@ -444,7 +444,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
         const float ZOOM_TIME = .5f;
 
         rawImage.rectTransform.DOScale(scale * Vector3.one, ZOOM_TIME);
-        rawImage.rectTransform.DOAnchorPos(origianlPos, ZOOM_TIME);
+        rawImage.rectTransform.DOAnchorPos(targetPos, ZOOM_TIME);
 
         return finalTargetPosition;
     }
