@@ -463,12 +463,12 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
         Vector2 position;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(
             rawImage.rectTransform, eventData.position, imageCamera, out position);
-        var pos = rawImage.rectTransform.pivot - Vector2.one / 2;
+        var pivotOffset = rawImage.rectTransform.pivot - Vector2.one / 2;
         var size = rawImage.rectTransform.rect.size;
 
         // Converts the pivot-relative point to a centre-relative one. With pivot (0.6,0.25) and
         // size 1000x800, the offset is (100,-200).
-        position += new Vector2(pos.x * size.x, pos.y * size.y);
+        position += new Vector2(pivotOffset.x * size.x, pivotOffset.y * size.y);
 
         // AlreadyMatched and any other result do nothing, so tapping a found difference again is
         // neither punished nor counted.
