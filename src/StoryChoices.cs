@@ -23,8 +23,8 @@ public class StoryChoices : MonoBehaviour
             // StoryId is padded to three digits, so StoryId 7 loads
             // "Prefabs/Story2/Story2_C007_Choices". A StoryId of zero or less, or a missing
             // prefab, returns false and creates nothing.
-            var prefab = string.Format("Prefabs/Story2/Story2_C{0:000}_Choices", chapterData.StoryId);
-            var loadPrefab = Resources.Load<GameObject>(prefab);
+            var path = string.Format("Prefabs/Story2/Story2_C{0:000}_Choices", chapterData.StoryId);
+            var loadPrefab = Resources.Load<GameObject>(path);
             if (loadPrefab == null)
             {
                 return false;

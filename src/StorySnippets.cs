@@ -37,8 +37,8 @@ public class StorySnippets : MonoBehaviour
         {
             // The suffix is added before formatting, so StoryId 12 with isEnd loads
             // "Prefabs/Story2/Story2_C012_End".
-            var prefab = string.Format("Prefabs/Story2/Story2_C{0:000}" + (isEnd ? "_End" : string.Empty), chapterData.StoryId);
-            var loadPrefab = Resources.Load<GameObject>(prefab);
+            var path = string.Format("Prefabs/Story2/Story2_C{0:000}" + (isEnd ? "_End" : string.Empty), chapterData.StoryId);
+            var loadPrefab = Resources.Load<GameObject>(path);
             if (loadPrefab == null)
             {
                 return false;
