@@ -102,7 +102,7 @@ public class WinDialog : Dialog<WinDialogContext> {
 
 		//show coin gift animation
 		if (dialogContext.IsFirstPass) {
-			AddCoinsAnimation.AddCoins(24, adButton.transform.position, true);
+			AddCoinsAnimation.AddCoins(ConfigController.CoinsOnPassLevel, adButton.transform.position, true);
 		}
 
 		EventDispatcher.AddEventListener<AppEvent<string>>("doubleVideoRewarded", OnVideoReward);
@@ -383,7 +383,7 @@ public class WinDialog : Dialog<WinDialogContext> {
 			SpinRewardDialogContext context = new SpinRewardDialogContext () {IsGuideSpin = false, DisableSpinAgain = false};
 			DialogUtil.ShowDialogWithContext<SpinRewardDialogContext> ("SpinRewardDialog", context);	
 		} else if (mGiftType == GiftType.Coin) {
-			AddCoinsAnimation.AddCoins (240, adButton.transform.position, true);
+			AddCoinsAnimation.AddCoins (ConfigController.CoinsOnWinVideoReward, adButton.transform.position, true);
 		}
 		PlatformUtils.ReportRealTimeEvent ("winpage_reward", "click", GetLogTag ());
 
