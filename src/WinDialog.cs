@@ -52,7 +52,7 @@ public class WinDialog : Dialog<WinDialogContext> {
 		CustomUtil.SetGroupAlpha(btn1.gameObject, 0f);
 		CustomUtil.SetGroupAlpha(btn2.gameObject, 0f);
 
-		if (Mathf.Abs((float)Screen.width/(float)Screen.height - 0.75f) < 0.1f) {
+		if (Mathf.Abs((float)Screen.width/Screen.height - 0.75f) < 0.1f) {
 			panel.GetComponent<RectTransform>().anchoredPosition = new Vector2(panel.GetComponent<RectTransform>().anchoredPosition.x, 180);
 			panel.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
 		}
