@@ -254,8 +254,8 @@ public class WinDialog : Dialog<WinDialogContext> {
 
 	void MarkClueCollected(Clue clue, int index, bool isCollected) {
 		if (isCollected) {
-			GameObject cluesCollected2 = Instantiate(imageCollectedPrefab, clues[index].transform);
-			GameObject cluesCollected = Instantiate(imagePrefab, cluesCollected2.transform);
+			GameObject imageCollected = Instantiate(imageCollectedPrefab, clues[index].transform);
+			GameObject cluesCollected = Instantiate(imagePrefab, imageCollected.transform);
 
 			cluesCollected.GetComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
 			cluesCollected.GetComponent<Image>().sprite = clue.GetSprite();
