@@ -226,7 +226,7 @@ public class FailureDialog : Dialog<FailureDialogContext>
             this.isRewarded = false;
             this.Close();
             WalletManager.Instance.AddHearts(1);
-            GameEvents.GameAddTimeEvent.Invoke(60);
+            GameEvents.GameAddTimeEvent.Invoke(BottomBar.ADD_TIME_ON_FAIL);
         }
       
        
