@@ -62,13 +62,13 @@ public class FailureDialog : Dialog<FailureDialogContext>
             CustomUtil.DoGroupFade(btn1.gameObject, 1f, 0.3f);
         }, this);
 
-        Animator a = energyImg.GetComponent<Animator>();
-        if (a && WalletManager.Instance.IsHeartsInfinite())
+        Animator animator = energyImg.GetComponent<Animator>();
+        if (animator && WalletManager.Instance.IsHeartsInfinite())
         {
-            a.enabled = false;
+            animator.enabled = false;
         }
-        int r = WalletManager.Instance.ConsumeHeart();
-        if(r==0&&!WalletManager.Instance.IsHeartsInfinite())
+        int heartsLeft = WalletManager.Instance.ConsumeHeart();
+        if(heartsLeft==0&&!WalletManager.Instance.IsHeartsInfinite())
         {
             DialogUtil.ShowDialog("EnergyDialog");
         }
