@@ -98,11 +98,11 @@ public class ChapterInfo
         {
             if (index == 0)
             {
-                dataCount = 4;
+                dataCount = ConfigController.NewbieLevelLimit1;
             }
             else if (index == 1)
             {
-                dataCount = 6;
+                dataCount = ConfigController.NewbieLevelLimit2;
             }
         }
 
