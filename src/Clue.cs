@@ -23,7 +23,7 @@ public class Clue
 
     public static Clue ParseClue(JSONNode node)
     {
-        return new Clue() { Order = node["order"].AsInt, Key = (string)node["key"], Text = (string)node["text"] };
+        return new Clue() { Order = node["order"].AsInt, Key = node["key"], Text = node["text"] };
     }
 
     public Sprite GetSprite()
