@@ -619,8 +619,8 @@ public class GameController : BaseController
         int videoCount = watchHintAdCount;
         //old Levelfinish
         string finishVlaue = string.Format("{0}@{1}@{2}", wrongCount, videoCount.ToString(), bottomBar.GetElapsedTime());
-        Int32 displayLevel1 = LevelManager.Instance.GetDisplayLevel() - 1;
-        PlatformUtils.ReportRealTimeEvent("level_finish", string.Format("L{0:000}_{1:000}", displayLevel1, levelInfo.Id), finishVlaue);
+        Int32 finishedDisplayLevel = LevelManager.Instance.GetDisplayLevel() - 1;
+        PlatformUtils.ReportRealTimeEvent("level_finish", string.Format("L{0:000}_{1:000}", finishedDisplayLevel, levelInfo.Id), finishVlaue);
 
         JSONObject jsonLevelF = new JSONObject();
         jsonLevelF.Add("wrong_count", wrongCount);
@@ -629,16 +629,16 @@ public class GameController : BaseController
         jsonLevelF.Add("retention_mode", PlatformUtils.GetRetentionTestMode());
         jsonLevelF.Add("christmas_play_mode", PlatformUtils.GetChristmasTestMode());
         jsonLevelF.Add("time_limited_mode", PlatformUtils.ShouldAddTimeLimited());
-        jsonLevelF.Add("level_info", string.Format("L{0:000}_{1:000}", displayLevel1, levelInfo.Id));
+        jsonLevelF.Add("level_info", string.Format("L{0:000}_{1:000}", finishedDisplayLevel, levelInfo.Id));
         FirebaseAnalyticsUtil.SendEvent("level_finish", jsonLevelF.ToString());
         
        //Level finish 10、30 单独记录
         string ratioEvent = string.Empty;
-        if (displayLevel1 == 10)
+        if (finishedDisplayLevel == 10)
         {
             ratioEvent = "level_finish_10";
         }
-        else if (displayLevel1 == 30)
+        else if (finishedDisplayLevel == 30)
         {
             ratioEvent = "level_finish_30";
         }
@@ -650,7 +650,7 @@ public class GameController : BaseController
         
         //Adjust aggregation event 记录（20、35、50）
         int aggregateEvent = 0;
-        switch (displayLevel1)
+        switch (finishedDisplayLevel)
         {
             case 20:
                 aggregateEvent = 1001;
