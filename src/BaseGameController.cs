@@ -243,8 +243,8 @@ public class BaseGameController : BaseController
 
     protected virtual HintReduceTimerAnim CreateReduceTimePrefab()
     {
-        GameObject obj = GameObject.Instantiate(reduceTimerPrefab, canvas.transform);
-        HintReduceTimerAnim anim = obj.GetComponent<HintReduceTimerAnim>();
+        GameObject reduceTimerObj = GameObject.Instantiate(reduceTimerPrefab, canvas.transform);
+        HintReduceTimerAnim anim = reduceTimerObj.GetComponent<HintReduceTimerAnim>();
         anim.Init(TIME_DECREASE_ON_WRONG);
 
         return anim;
