@@ -5,15 +5,15 @@ using UnityEngine.UI;
 public class ArrowAnimation : MonoBehaviour
 {
     [SerializeField] private float tiemr;
-    private Image[] arr;
+    private Image[] images;
     private Image currenSprite;
     private int index = 0;
     private float darkAlpha = 0.5f;
 
     private void Start()
     {
-        arr = transform.GetComponentsInChildren<Image>();
-        foreach (var img in arr)
+        images = transform.GetComponentsInChildren<Image>();
+        foreach (var img in images)
         {
             img.SetAlpha(darkAlpha);
         }
@@ -26,8 +26,8 @@ public class ArrowAnimation : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(tiemr);
-            arr[index % arr.Length].SetAlpha(darkAlpha);
-            arr[(++index) % arr.Length].SetAlpha(1);
+            images[index % images.Length].SetAlpha(darkAlpha);
+            images[(++index) % images.Length].SetAlpha(1);
         }
     }
 
