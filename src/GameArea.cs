@@ -113,14 +113,14 @@ public class GameArea : MonoBehaviour
 
     void ShowHandGuide(Vector2 anchoredPosition)
     {
-        HandGuide guide = Instantiate(handGuidePrefab, upArea.transform);
-        guide.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
-        guide.SetHandActive(false);
-        this.upHandObject = guide.gameObject;
+        HandGuide upGuide = Instantiate(handGuidePrefab, upArea.transform);
+        upGuide.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
+        upGuide.SetHandActive(false);
+        this.upHandObject = upGuide.gameObject;
 
-        HandGuide guide2 = Instantiate(handGuidePrefab, downArea.transform);
-        guide2.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
-        this.downHandObject = guide2.gameObject;
+        HandGuide downGuide = Instantiate(handGuidePrefab, downArea.transform);
+        downGuide.GetComponent<RectTransform>().anchoredPosition = anchoredPosition;
+        this.downHandObject = downGuide.gameObject;
     }
 
     void RemoveHandGuide()
