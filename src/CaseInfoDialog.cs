@@ -120,8 +120,8 @@ public class CaseInfoDialog : Dialog<CaseInfoDialogContext> {
             if (cluesIndex < cluesImages.Length) {
                 for (int i = cluesIndex; i < cluesImages.Length; i++) {
                     cluesImages[i].sprite = dialogContext.IsStart? clueEmptySprites[0] : clueEmptySprites[1];
-                    RectTransform size = cluesImages[i].GetComponent<RectTransform>();
-                    size.sizeDelta = size.sizeDelta + new Vector2(70, 50);
+                    RectTransform clueRect = cluesImages[i].GetComponent<RectTransform>();
+                    clueRect.sizeDelta = clueRect.sizeDelta + new Vector2(70, 50);
                 }
             }
         }
