@@ -380,8 +380,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
             diff.SetIsAnother((isDown == isOriginal));
         }
 
-        var pictureId = StoryAssetsManager.Instance.GetLevelPicture(levelId);
-        rawImage.texture = pictureId;
+        rawImage.texture = StoryAssetsManager.Instance.GetLevelPicture(levelId);
     }
 
     /// <summary>
@@ -429,15 +428,15 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
         var pivot = new Vector2(.5f, .5f);
         SetPivot(rawImage.rectTransform, pivot);
         scale = 2;
-        Vector2 origianlPos = position * -scale;
-        origianlPos = AdjustImageAnchorPosition(origianlPos, scale, pivot);
+        Vector2 targetPos = position * -scale;
+        targetPos = AdjustImageAnchorPosition(targetPos, scale, pivot);
 
         var originalScale = rawImage.rectTransform.localScale;
         var originalAnchoredPosition = rawImage.rectTransform.anchoredPosition;
         rawImage.rectTransform.localScale = scale * Vector3.one;
         // The final scale and position are applied for a moment to read the point's world
         // position, then restored before the tweens start from the current view.
-        rawImage.rectTransform.anchoredPosition = origianlPos + position * scale;
+        rawImage.rectTransform.anchoredPosition = targetPos + position * scale;
         var finalTargetPosition = rawImage.rectTransform.position;
         rawImage.rectTransform.localScale = originalScale;
         rawImage.rectTransform.anchoredPosition = originalAnchoredPosition;
@@ -445,7 +444,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
         const float ZOOM_TIME = .5f;
 
         rawImage.rectTransform.DOScale(scale * Vector3.one, ZOOM_TIME);
-        rawImage.rectTransform.DOAnchorPos(origianlPos, ZOOM_TIME);
+        rawImage.rectTransform.DOAnchorPos(targetPos, ZOOM_TIME);
 
         return finalTargetPosition;
     }
@@ -464,12 +463,12 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
         Vector2 position;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(
             rawImage.rectTransform, eventData.position, imageCamera, out position);
-        var pos = rawImage.rectTransform.pivot - Vector2.one / 2;
+        var pivotOffset = rawImage.rectTransform.pivot - Vector2.one / 2;
         var size = rawImage.rectTransform.rect.size;
 
         // Converts the pivot-relative point to a centre-relative one. With pivot (0.6,0.25) and
         // size 1000x800, the offset is (100,-200).
-        position += new Vector2(pos.x * size.x, pos.y * size.y);
+        position += new Vector2(pivotOffset.x * size.x, pivotOffset.y * size.y);
 
         // AlreadyMatched and any other result do nothing, so tapping a found difference again is
         // neither punished nor counted.

@@ -52,7 +52,7 @@ public class WinDialog : Dialog<WinDialogContext> {
 		CustomUtil.SetGroupAlpha(btn1.gameObject, 0f);
 		CustomUtil.SetGroupAlpha(btn2.gameObject, 0f);
 
-		if (Mathf.Abs((float)Screen.width/(float)Screen.height - 0.75f) < 0.1f) {
+		if (Mathf.Abs((float)Screen.width/Screen.height - 0.75f) < 0.1f) {
 			panel.GetComponent<RectTransform>().anchoredPosition = new Vector2(panel.GetComponent<RectTransform>().anchoredPosition.x, 180);
 			panel.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
 		}
@@ -102,7 +102,7 @@ public class WinDialog : Dialog<WinDialogContext> {
 
 		//show coin gift animation
 		if (dialogContext.IsFirstPass) {
-			AddCoinsAnimation.AddCoins(24, adButton.transform.position, true);
+			AddCoinsAnimation.AddCoins(ConfigController.CoinsOnPassLevel, adButton.transform.position, true);
 		}
 
 		EventDispatcher.AddEventListener<AppEvent<string>>("doubleVideoRewarded", OnVideoReward);
@@ -254,8 +254,8 @@ public class WinDialog : Dialog<WinDialogContext> {
 
 	void MarkClueCollected(Clue clue, int index, bool isCollected) {
 		if (isCollected) {
-			GameObject cluesCollected2 = Instantiate(imageCollectedPrefab, clues[index].transform);
-			GameObject cluesCollected = Instantiate(imagePrefab, cluesCollected2.transform);
+			GameObject imageCollected = Instantiate(imageCollectedPrefab, clues[index].transform);
+			GameObject cluesCollected = Instantiate(imagePrefab, imageCollected.transform);
 
 			cluesCollected.GetComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
 			cluesCollected.GetComponent<Image>().sprite = clue.GetSprite();
@@ -383,7 +383,7 @@ public class WinDialog : Dialog<WinDialogContext> {
 			SpinRewardDialogContext context = new SpinRewardDialogContext () {IsGuideSpin = false, DisableSpinAgain = false};
 			DialogUtil.ShowDialogWithContext<SpinRewardDialogContext> ("SpinRewardDialog", context);	
 		} else if (mGiftType == GiftType.Coin) {
-			AddCoinsAnimation.AddCoins (240, adButton.transform.position, true);
+			AddCoinsAnimation.AddCoins (ConfigController.CoinsOnWinVideoReward, adButton.transform.position, true);
 		}
 		PlatformUtils.ReportRealTimeEvent ("winpage_reward", "click", GetLogTag ());
 
